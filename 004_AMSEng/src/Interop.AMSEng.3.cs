@@ -91,6 +91,23 @@ namespace AMSEng {
         
         [DispId(1)]
         void SetFileItem([In()] [MarshalAs(UnmanagedType.IUnknown)] object pUnk);
+        
+        string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
+        
+        OBEXFILEITEMTYPE Type { get; }
+        
+        uint Size { get; }
+        
+        DateTime Modified { get; }
+        
+        string Label { [return: MarshalAs(UnmanagedType.BStr)] get; }
+        
+        string MemType { [return: MarshalAs(UnmanagedType.BStr)] get; }
+        
+        /// <summary>
+        /// The user's rights on the item as the engine spells them: r, rw or rwd.
+        /// </summary>
+        string UserPerm { [return: MarshalAs(UnmanagedType.BStr)] get; }
     }
     
     /// <summary>

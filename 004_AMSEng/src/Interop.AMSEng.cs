@@ -90,6 +90,8 @@ namespace AMSEng {
 
 		[DispId(4), MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void Clear();
+
+		public virtual extern uint Count { get; }
 	}
 
 	/// <summary>
@@ -169,6 +171,10 @@ namespace AMSEng {
 
 		[DispId(8), MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void ForceStopMonitor();
+
+		public virtual extern AMSPluginInfo Plugin { [return: MarshalAs(UnmanagedType.Interface)] get; [param: In, MarshalAs(UnmanagedType.Interface)] set; }
+
+		public virtual extern event _IAMSDeviceEnumEvents_OnDeviceEventEventHandler OnDeviceEvent;
 	}
 
 	[ComImport, Guid("F60E6A60-2FBD-424A-90FD-90A35A0E8325"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
@@ -243,6 +249,10 @@ namespace AMSEng {
 	public class AMSPluginInfoClass : IAMSPluginInfo, AMSPluginInfo {
 		[DispId(8), MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void CreatePlugin([In, MarshalAs(UnmanagedType.BStr)] string lpszName);
+
+		public virtual extern AMSPLUGINTYPE Type { get; }
+
+		public virtual extern AMSPLUGINSUBTYPE SubType { get; }
 	}
 
 	/// <summary>
@@ -316,6 +326,8 @@ namespace AMSEng {
 
 		[DispId(4), MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void Clear();
+
+		public virtual extern uint Count { get; }
 	}
 
 	public enum COMPUTER_MINOR {

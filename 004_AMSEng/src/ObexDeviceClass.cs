@@ -159,5 +159,17 @@ namespace AMSEng
         [DispId(31)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public virtual extern void PushFile([In][MarshalAs(UnmanagedType.BStr)] string szFileName, [MarshalAs(UnmanagedType.Error)] out int pResult);
+
+        public virtual extern ObexDeviceInfo DeviceInfo { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        public virtual extern string PhotoPath { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        public virtual extern string MusicPath { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        public virtual extern string VideoPath { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        public virtual extern event _IObexDeviceEvents_OnNotifyEventHandler OnNotify;
+
+        public virtual extern event _IObexDeviceEvents_OnAuthenticateEventHandler OnAuthenticate;
     }
 }

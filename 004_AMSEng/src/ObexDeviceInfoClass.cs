@@ -23,5 +23,23 @@ namespace AMSEng
         [DispId(10)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void GetDeviceType(out DEVICEMAJORTYPE majorType, out DEVICEMINORTYPE minorType);
+
+        public virtual extern ulong Address { get; }
+
+        public virtual extern bool Authenticated { get; }
+
+        public virtual extern bool Connected { get; }
+
+        public virtual extern string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        public virtual extern uint ClassOfDevice { get; }
+
+        public virtual extern DateTime LastSeen { get; }
+
+        public virtual extern DateTime LastUsed { get; }
+
+        public virtual extern bool Remembered { get; }
+
+        public virtual extern string PhoneNumber { [return: MarshalAs(UnmanagedType.BStr)] get; }
     }
 }

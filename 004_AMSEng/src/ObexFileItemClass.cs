@@ -19,5 +19,19 @@ namespace AMSEng
         [DispId(1)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SetFileItem([In][MarshalAs(UnmanagedType.IUnknown)] object pUnk);
+
+        public virtual extern string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        public virtual extern OBEXFILEITEMTYPE Type { get; }
+
+        public virtual extern uint Size { get; }
+
+        public virtual extern DateTime Modified { get; }
+
+        public virtual extern string Label { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        public virtual extern string MemType { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        public virtual extern string UserPerm { [return: MarshalAs(UnmanagedType.BStr)] get; }
     }
 }

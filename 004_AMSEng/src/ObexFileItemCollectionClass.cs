@@ -29,5 +29,7 @@ namespace AMSEng
         [DispId(4)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public virtual extern void Clear();
+
+        public virtual extern uint Count { get; }
     }
 }

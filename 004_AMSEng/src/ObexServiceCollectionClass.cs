@@ -29,5 +29,7 @@ namespace AMSEng
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
         public virtual extern ObexServiceInfo GetService([In]uint index);
+
+        public virtual extern uint Count { get; }
     }
 }

@@ -19,5 +19,7 @@ namespace AMSEng
         [DispId(5)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public virtual extern void SetServiceInfo([In][MarshalAs(UnmanagedType.IUnknown)] object pUnk);
+
+        public virtual extern string Uuid { [return: MarshalAs(UnmanagedType.BStr)] get; }
     }
 }

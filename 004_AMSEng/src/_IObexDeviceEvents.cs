@@ -24,10 +24,10 @@ namespace AMSEng
         void OnNotify([In]EVENTTYPE EVENTTYPE, [In][MarshalAs(UnmanagedType.BStr)]  string szSourceFile, [In][MarshalAs(UnmanagedType.BStr)] string szTargetFile, [In] ref byte lpDataBuffer, [In]uint dwCurLength, [In]uint dwTotalLength, [In][Out] ref bool bContinue);
 
         /// <summary>
-        /// The handler supplies the key and bContinue to the engine through out parameters.
+        /// The engine passes the key and bContinue by ref; the handler supplies both back to it.
         /// </summary>
         [DispId(2)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-        void OnAuthenticate([In][MarshalAs(UnmanagedType.Interface)] ObexDevice pDevice, [Out][MarshalAs(UnmanagedType.BStr)] out string szKey, out bool bContinue);
+        void OnAuthenticate([In][MarshalAs(UnmanagedType.Interface)] ObexDevice pDevice, [In][Out][MarshalAs(UnmanagedType.BStr)] ref string szKey, [In][Out] ref bool bContinue);
     }
 }
