@@ -363,7 +363,7 @@ namespace AlvoLia
                 {
 
                     ObexFileItem item = obxFileItems.GetFileItem(i);
-                    if (item.Type == OBEXFILEITEMTYPE.OBEXFILEITEMTYPE_FOLDER)
+                    if (item.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER)
                         obxFileItemFolders.AddFileItem(item);
 
                 }
@@ -607,10 +607,10 @@ namespace AlvoLia
             {
                 ObexFileItem obxItem = fileList.GetFileItem(i);
                 string objFilePath;
-                if (pcPath.EndsWith(@"\"))
+                if (pcPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     objFilePath = pcPath + obxItem.Name;
                 else
-                    objFilePath = pcPath + @"\" + obxItem.Name;
+                    objFilePath = pcPath + Path.DirectorySeparatorChar + obxItem.Name;
 
                 // Entries whose name would resolve outside pcPath are skipped, so a device name
                 // containing ".." or a rooted path cannot write elsewhere on the PC.
@@ -620,7 +620,7 @@ namespace AlvoLia
                     continue;
                 }
 
-                if (obxItem.Type == OBEXFILEITEMTYPE.OBEXFILEITEMTYPE_FILE)
+                if (obxItem.Type == OBEXFILEITEMTYPE.OBEXFILE_FILE)
                 {
                     if (IsFileNeedToGet(obxItem, objFilePath))
                     {
@@ -659,7 +659,7 @@ namespace AlvoLia
                         }
                     }
                 }
-                else if (obxItem.Type == OBEXFILEITEMTYPE.OBEXFILEITEMTYPE_FOLDER)
+                else if (obxItem.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER)
                 {
                     if (bCopySubFolder)
                     {
@@ -738,7 +738,7 @@ namespace AlvoLia
             for (uint j = 0; j < fileList.Count; j++)
             {
                 IObexFileItem fileItem = fileList.GetFileItem(j);
-                if (fileItem.Type == OBEXFILEITEMTYPE.OBEXFILEITEMTYPE_FOLDER) continue;
+                if (fileItem.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER) continue;
 
                 if (pcFile.Name == fileItem.Name)
                 {
@@ -789,7 +789,7 @@ namespace AlvoLia
                     {
                         Trace.WriteLine("error:" + ex.ToString());
                     }
-                    CopySubFolderToMobile(mobilePath + "\\" + SubDirs[i].Name, pcPath + "\\" + SubDirs[i].Name, bCopySubFolder, out hr);
+                    CopySubFolderToMobile(mobilePath + "\\" + SubDirs[i].Name, pcPath + Path.DirectorySeparatorChar + SubDirs[i].Name, bCopySubFolder, out hr);
                 }
             }
 
@@ -806,7 +806,7 @@ namespace AlvoLia
                 // Routed through PutFile, so files of 200 KB or more are resized before sending,
                 // and each file restarts thumbnail fetching when it finishes.
                 if (bFileExisted)
-                    this.PutFile(pcPath + "\\" + pcFile.Name, mobilePath, pcFile.Name, out hr);
+                    this.PutFile(pcPath + Path.DirectorySeparatorChar + pcFile.Name, mobilePath, pcFile.Name, out hr);
             }
         }
 

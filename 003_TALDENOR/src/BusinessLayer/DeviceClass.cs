@@ -180,20 +180,20 @@ namespace TALDENOR.BusinessLayer
         /// Notification on Device Added/Removed from bluetooth devices list.
         /// </summary>
         /// <param name="device">Device Added/Removed</param>
-        /// <param name="action">0 : Arrive, 1 : Depart</param>
+        /// <param name="action">1 : Arrive, 0 : Depart</param>
         void objDeviceIntraction_NotifyAddRemoveDevice(DeviceObject device, int action)
         {
             try
             {
                 FONEnumerators.SearchOperation operation = FONEnumerators.SearchOperation.None;
-                if (action == 0)
+                if (action == 1)
                 {
                     // Arrivals are added without a duplicate check, so the same device can appear
                     // more than once if it arrives twice.
                     _lstBolutoothDevices.Add(device);
                     operation = FONEnumerators.SearchOperation.DeviceArrival;
                 }
-                else if (action == 1)
+                else if (action == 0)
                 {
                     // A departure for a device not in the list leaves operation as None.
                     // Subscribers are still called with None.

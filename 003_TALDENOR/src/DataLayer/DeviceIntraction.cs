@@ -441,14 +441,14 @@ namespace TALDENOR.DataLayer
             obexDevice.DeviceInfo.GetDeviceType(out majorType, out minorType);
 
             // Only phone devices are handled.
-            if (!majorType.Equals(DEVICEMAJORTYPE.DMT_PHONE))
+            if (!majorType.Equals(DEVICEMAJORTYPE.PHONE))
             {
                 return;
             }
 
             // Action codes follow the handler contract: 1 means arrival and 0 means removal.
             int action = 0;
-            if (type == EVENTTYPE.ET_DEVICE_ARRIVAL)
+            if (type == EVENTTYPE.DEVICE_ARRIVAL)
             {
                 action = 1;
             }
@@ -517,7 +517,7 @@ namespace TALDENOR.DataLayer
                             if (Fileitem.Type != default(OBEXFILEITEMTYPE))
                             {
                                 // Files other than images are not listed.
-                                if (Fileitem.Type != OBEXFILEITEMTYPE.OFT_FILE || CommonClass.IsImageFile(Fileitem))
+                                if (Fileitem.Type != OBEXFILEITEMTYPE.OBEXFILE_FILE || CommonClass.IsImageFile(Fileitem))
                                 {
                                     objDeviceFile = Conversioninstance.ConvertToDeviceFile(Fileitem);
                                     _lstDeviceFile.Add(objDeviceFile);
@@ -553,7 +553,7 @@ namespace TALDENOR.DataLayer
            
             _AMSEngAppInstance = new AMSEngAppClass();
             
-            _collAMSPluginProtocols = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.APT_PROTOCOL);
+            _collAMSPluginProtocols = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.PLUGIN_PROTOCOL);
             dev_count = _collAMSPluginProtocols.Count;
 
             for (uint i = 0; i < dev_count; ++i)
@@ -561,7 +561,7 @@ namespace TALDENOR.DataLayer
                 AMSPluginInfo objAMSPluginInfo = _collAMSPluginProtocols.GetPlugin(i);
                 // The protocol plugin is picked by a fixed numeric subtype. Only the first match
                 // is kept.
-                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.APT_PROTOCOL && (int)objAMSPluginInfo.SubType == 268435457)
+                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.PLUGIN_PROTOCOL && (int)objAMSPluginInfo.SubType == 268435457)
                 {
                     // The new instance is overwritten at once by the enumerated plugin. Only the
                     // enumerated object is used.
@@ -580,7 +580,7 @@ namespace TALDENOR.DataLayer
                 throw exceptionObexFTPMissing;
             }
             
-            _collAMSPluginDevices = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.APT_DEVICE);
+            _collAMSPluginDevices = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.PLUGIN_DEVICE);
             dev_count = _collAMSPluginDevices.Count;
             arrAMSDeviceEnums = new AMSDeviceEnum[dev_count];
             lstAMSDevices = new List<AMSDeviceEnum>();
@@ -589,7 +589,7 @@ namespace TALDENOR.DataLayer
             {
                 AMSPluginInfo objAMSPluginInfo = new AMSPluginInfoClass();
                 objAMSPluginInfo = _collAMSPluginDevices.GetPlugin(i);
-                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.APT_DEVICE && objAMSPluginInfo.SubType.Equals(AMSPLUGINSUBTYPE.APST_DEVICE_BT))
+                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.PLUGIN_DEVICE && objAMSPluginInfo.SubType.Equals(AMSPLUGINSUBTYPE.PLUGIN_SUB_BLUETOOTH))
                 {
                     // The first Bluetooth device plugin becomes the device enumerator used by
                     // SwitchOnBluetoothAdapter.
@@ -962,18 +962,18 @@ namespace TALDENOR.DataLayer
             if (!_boolIsTransferAllInErrorState)
             {
                 _enumErrorState = FONEnumerators.ErrorState.None;
-                _enumTransferStatus = FONEnumerators.TransferStatus.Completed;
+                _enumTransferStatus = FONEnumerators.TransferStatus.Successful;
 
                 if (NotifyTransferComplete != null)
                 {
-                    NotifyTransferComplete(_strTransferredFilePath, _strTransferredFileName, FONEnumerators.TransferredTo.Mobile, _enumTransferStatus, _enumErrorState, FONEnumerators.ProgressNotifier.AutoSyncControl, ref cancelSynchronization);
+                    NotifyTransferComplete(_strTransferredFilePath, _strTransferredFileName, FONEnumerators.TransferredTo.Mobile, _enumTransferStatus, _enumErrorState, FONEnumerators.ProgressNotifier.AutoSync, ref cancelSynchronization);
                 }
             }
             else
             {
                 if (NotifyTransferError != null)
                 {
-                    NotifyTransferError(_strTransferredFilePath, _strTransferredFileName, FONEnumerators.TransferredTo.Mobile, _enumTransferStatus, _enumErrorState, FONEnumerators.ProgressNotifier.AutoSyncControl, ref cancelSynchronization);
+                    NotifyTransferError(_strTransferredFilePath, _strTransferredFileName, FONEnumerators.TransferredTo.Mobile, _enumTransferStatus, _enumErrorState, FONEnumerators.ProgressNotifier.AutoSync, ref cancelSynchronization);
                 }
             }
 
@@ -1011,7 +1011,7 @@ namespace TALDENOR.DataLayer
                     Fileitem = ExpansionPackArrayList.GetFileItem(i);
                     // Other item types are not counted. A uint sum wraps silently past 4 GiB, and
                     // folders add whatever size the device reports for them.
-                    if (Fileitem.Type == OBEXFILEITEMTYPE.OFT_FILE || Fileitem.Type == OBEXFILEITEMTYPE.OFT_FOLDER)
+                    if (Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FILE || Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER)
                     {
                         nSizeUsed += Fileitem.Size;
                     }
