@@ -34,6 +34,9 @@ namespace TALDENOR.Tests
 
         public void Dispose()
         {
+            // The cache's file watcher makes the store again when it is deleted; a data folder
+            // under a file cannot be made, so it makes nothing once the folder points there.
+            CommonDataFunctions.MainFolder = Path.Combine(typeof(DataStoreFixture).Assembly.Location, "Data");
             Directory.Delete(Root, true);
         }
 

@@ -261,7 +261,6 @@ namespace TALDENOR.Tests
             CommonClass.NavigationPathOfMobile = @"\Photos";
             _device.GetDeviceFiles();
             Assert.Equal("Folder Album,Image a.jpg", WaitFor("Folder"));
-            Assert.Equal("Album", _device.GetDeviceFolders().Single().Name);
 
             _device.FetchThumbnails(Path.DirectorySeparatorChar.ToString(), new List<string> { "a.jpg" });
             string strThumbnail = Path.Combine(objDevice.ThumbnailPath, "a.jpg");

@@ -20,6 +20,7 @@ namespace TALDENOR.CommonClasses
     {
         #region Delegates
 
+        // The signatures the screens' handlers declare.
         public delegate void UnloadControlEventHandler(DeviceSettings objDeviceSetting, UserControl sender);
         public delegate void LoadControlEventHandler(DeviceObject objDeviceObject, FONEnumerators.LoadControl objLoadControl);
         public delegate void DeviceObjectEventHandler(DeviceObject objDevice);
@@ -198,6 +199,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout to remove the control.
+        /// </summary>
         public static void UnloadControl(DeviceSettings objDeviceSetting, UserControl sender)
         {
             if (onUnloadControl != null)
@@ -206,6 +210,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout to load the search of devices for the device.
+        /// </summary>
         public static void LoadSearchDevicesControl(DeviceObject objDevice)
         {
             if (OnLoadSearchDevicesControl != null)
@@ -214,6 +221,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout to load the dashboard of the device.
+        /// </summary>
         public static void LoadDashboardControl(DeviceObject objDevice)
         {
             if (OnLoadDashboardControl != null)
@@ -222,6 +232,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout to show the profiles again.
+        /// </summary>
         public static void LoadUserProfileControl()
         {
             if (OnLoadUserProfileControl != null)
@@ -230,6 +243,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout and the dashboard to close the settings screen.
+        /// </summary>
         public static void UnloadSettingScreen(DeviceSettings objectDeviceSettings)
         {
             if (OnUnLoadSettingScreen != null)
@@ -238,6 +254,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Asks the layout to show the auto-synchronization control.
+        /// </summary>
         public static void LoadAutoSyncControl(object sender)
         {
             if (ShowAutoSyncControl != null)
@@ -246,6 +265,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Queues the device for auto-synchronization.
+        /// </summary>
         public static void AddDeviceToAutoSyncControl(DeviceObject objDevice)
         {
             if (AddAutoSyncDeviceToControl != null)
@@ -254,6 +276,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the screens that the auto-synchronization has ended.
+        /// </summary>
         public static void UnloadAutoSynch(object sender, bool boolHasTansferCancelled)
         {
             if (onUnloadAutoSynchControl != null)
@@ -262,6 +287,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Shows or hides the preloader of the layout.
+        /// </summary>
         public static void ShowPreloader(Visibility visibility)
         {
             if (OnPreloaderVisibilityChange != null)
@@ -270,6 +298,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Shows or hides the preloader of the mobile side of the dashboard.
+        /// </summary>
         public static void ShowMobilePreloader(Visibility visibility)
         {
             if (OnMobilePreloaderVisibilityChange != null)
@@ -278,6 +309,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the dashboard that its visual cue was closed.
+        /// </summary>
         public static void NotifyDashboardVisualCueUnload(DeviceSettings objDeviceSettings)
         {
             if (onNotifyDashboardVisualCueUnload != null)
@@ -286,6 +320,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the dashboard that the user canceled the transfer.
+        /// </summary>
         public static void NotifyFileTransferCanceled()
         {
             if (OnNotifyFileTransferCanceled != null)
@@ -298,6 +335,9 @@ namespace TALDENOR.CommonClasses
 
         #region Error messages
 
+        /// <summary>
+        /// Shows the message of the error state (or of the transfer status).
+        /// </summary>
         public static void ShowErrorControl(FONEnumerators.ErrorState errorState, FONEnumerators.TransferStatus transferStatus, object sender, bool showOkay)
         {
             if (ShowErrorControlWithEnumerator != null)
@@ -306,6 +346,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Shows the message with yes and no buttons.
+        /// </summary>
         public static void ShowErrorControl(Exception exception, string message, object sender, bool showYes, bool showNo)
         {
             if (ShowErrorControlWithExceptionYesNo != null)
@@ -314,6 +357,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Shows the message with an OK button.
+        /// </summary>
         public static void ShowErrorControl(Exception exception, string message, object sender, bool showOkay)
         {
             if (ShowErrorControlWithExceptionOk != null)
@@ -322,6 +368,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Shows the message of a failed connection; OK then shows the profiles.
+        /// </summary>
         public static void ShowConnectDeviceException(FONEnumerators.ErrorState errorState, object sender, bool showOkay)
         {
             if (ShowErrorControlWithConnectDeviceException != null)
@@ -330,6 +379,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the screens that OK was clicked on the message.
+        /// </summary>
         public static void HandleOkForError(object sender)
         {
             if (HandleOkOnError != null)
@@ -338,6 +390,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the layout that yes was clicked on the message with the given code.
+        /// </summary>
         public static void HandleYesForError(object sender, string exceptionHRESULT)
         {
             if (HandleYesOnError != null)
@@ -346,6 +401,9 @@ namespace TALDENOR.CommonClasses
             }
         }
 
+        /// <summary>
+        /// Tells the layout that no was clicked on the message.
+        /// </summary>
         public static void HandleNoForError(object sender)
         {
             if (HandleNoOnError != null)

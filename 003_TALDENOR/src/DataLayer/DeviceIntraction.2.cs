@@ -105,7 +105,7 @@ namespace TALDENOR.DataLayer
         {
             List<object> lstArguments = (List<object>)e.Argument;
             _lstDoWorkEventArgsForTansferToMobile.Add(lstArguments);
-            RunDashboardTransfer(delegate(_IObexDeviceEvents_OnNotifyEventHandler handler)
+            RunDashboardTransfer(_workerFileTransferToDevice, delegate(_IObexDeviceEvents_OnNotifyEventHandler handler)
             {
                 Int32 outParam;
                 _AMSEngHelpInstance.PutFile((string)lstArguments[0], (string)lstArguments[1], (string)lstArguments[2], out outParam, handler);
@@ -129,7 +129,7 @@ namespace TALDENOR.DataLayer
         {
             List<object> lstArguments = (List<object>)e.Argument;
             _lstDoWorkEventArgsForTansferToMachine.Add(lstArguments);
-            RunDashboardTransfer(delegate(_IObexDeviceEvents_OnNotifyEventHandler handler)
+            RunDashboardTransfer(_workerFileTransferToMachine, delegate(_IObexDeviceEvents_OnNotifyEventHandler handler)
             {
                 Int32 outParam;
                 _AMSEngHelpInstance.GetFile((string)lstArguments[0], (string)lstArguments[2], (string)lstArguments[1], out outParam, handler);
@@ -162,7 +162,7 @@ namespace TALDENOR.DataLayer
             try
             {
                 Int32 outParam;
-                objDeviceToSync.AMSEngHelper.CopyFolderToPC(objDeviceToSync.SyncPath, CommonClass.AutoSynchPathOnMachine, true, out outParam, GetTransferNotifyHandler(FONEnumerators.ProgressNotifier.AutoSync));
+                objDeviceToSync.AMSEngHelper.CopyFolderToPC(objDeviceToSync.SyncPath, CommonClass.AutoSynchPathOnMachine, true, out outParam, GetTransferNotifyHandler(_workerAutoSynchMobile, FONEnumerators.ProgressNotifier.AutoSync));
             }
             catch (Exception Ex)
             {
@@ -182,14 +182,15 @@ namespace TALDENOR.DataLayer
         /// <summary>
         /// Runs one dashboard transfer and records whether it failed or was cancelled.
         /// </summary>
+        /// <param name="worker">The worker running the transfer.</param>
         /// <param name="transfer">The engine call, given the progress handler.</param>
-        void RunDashboardTransfer(Action<_IObexDeviceEvents_OnNotifyEventHandler> transfer)
+        void RunDashboardTransfer(BackgroundWorker worker, Action<_IObexDeviceEvents_OnNotifyEventHandler> transfer)
         {
             _boolIsFileTransferCancelled = false;
             _boolIsFileTransferInErrorState = false;
             try
             {
-                transfer(GetTransferNotifyHandler(FONEnumerators.ProgressNotifier.Dashboard));
+                transfer(GetTransferNotifyHandler(worker, FONEnumerators.ProgressNotifier.Dashboard));
             }
             catch (Exception Ex)
             {
@@ -230,9 +231,9 @@ namespace TALDENOR.DataLayer
         /// <summary>
         /// Gives the engine progress handler of a transfer: each notification goes to the
         /// subscribers of NotifyTransferProgress for the given screen, and the transfer stops when
-        /// they ask to.
+        /// they ask to or ForceClosure cancels the worker.
         /// </summary>
-        _IObexDeviceEvents_OnNotifyEventHandler GetTransferNotifyHandler(FONEnumerators.ProgressNotifier notifier)
+        _IObexDeviceEvents_OnNotifyEventHandler GetTransferNotifyHandler(BackgroundWorker worker, FONEnumerators.ProgressNotifier notifier)
         {
             return delegate(EVENTTYPE eventType, string szSourceFile, string szTargetFile, ref byte lpDataBuffer, uint dwCurLength, uint dwTotalLength, ref bool bContinue)
             {
@@ -242,7 +243,7 @@ namespace TALDENOR.DataLayer
                     NotifyTransferProgress(eventType, szSourceFile, szTargetFile, dwCurLength, dwTotalLength, ref bContinue, ref lpDataBuffer, FONEnumerators.TransferStatus.InProgress, FONEnumerators.ErrorState.None, notifier, ref boolCancelSynchronization);
                 }
 
-                if (!bContinue || boolCancelSynchronization)
+                if (!bContinue || boolCancelSynchronization || worker.CancellationPending)
                 {
                     bContinue = false;
                     if (notifier == FONEnumerators.ProgressNotifier.Dashboard)

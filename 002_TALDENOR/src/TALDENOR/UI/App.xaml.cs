@@ -1,11 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using hp.SmartCenter.Lib;
-using TALDENOR.Model;
 using System.Windows.Interop;
 using TALDENOR.UI.Resouces;
-using TALDENOR.Logs;
-using TALDENOR.Utils;
 
 namespace TALDENOR.UI
 {

@@ -13,7 +13,6 @@ using TALDENOR.CommonClasses;
 using TALDENOR.Common;
 using TALDENOR.BusinessObjects;
 using TALDENOR.BusinessLayer;
-using TALDENOR.DataAccess;
 using TALDENOR.ErrorHandling;
 using TALDENOR.UI;
 using TALDENOR.UI.Controls;
@@ -379,7 +378,7 @@ namespace TALDENOR.UI
                     //mark the automatic synchronization as in progress
                     CommonClass.IsAutomaticSynchronizationInProgress = true;
                     //call the synchronize device method
-                    DeviceClassInstance.SynchronizeMobilePhoneWithHPTS(_deviceInSynch);
+                    DeviceClassInstance.SynchronizeMobilePhoneWithIXDAVIA(_deviceInSynch);
 
                 }
                 else

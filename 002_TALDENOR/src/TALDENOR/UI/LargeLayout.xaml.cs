@@ -63,9 +63,9 @@ namespace TALDENOR.UI
                 BusinessObjects.DeviceObject TempDeviceObject = ObjectDevice.Clone() as BusinessObjects.DeviceObject;
 
 
-                // Only Update notifications are handled; every other SearchOperation value is
+                // Only arrival notifications are handled; every other SearchOperation value is
                 // ignored.
-                if (Operation == Common.FONEnumerators.SearchOperation.Update)
+                if (Operation == Common.FONEnumerators.SearchOperation.DeviceArrival)
                 {
                     // Reset on every call. It becomes true only when a profiled device is actually
                     // added. A profiled device already in the list falls through to the check

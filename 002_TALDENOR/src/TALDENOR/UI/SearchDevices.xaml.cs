@@ -435,7 +435,7 @@ namespace TALDENOR.UI
                     {
                         ListBoxItem lbxItemDevice = new ListBoxItem();
                         ListBoxItem lbxItemTemp = new ListBoxItem();
-                        if (operation.Equals(FONEnumerators.SearchOperation.Add))
+                        if (operation.Equals(FONEnumerators.SearchOperation.DeviceArrival))
                         {
                             Storyboard sbFadeIn = (Storyboard)this.FindResource("FadeIn");
                             if (sbFadeIn != null)
@@ -504,7 +504,7 @@ namespace TALDENOR.UI
                             }
 
                         }
-                        else if (operation.Equals(FONEnumerators.SearchOperation.Remove))
+                        else if (operation.Equals(FONEnumerators.SearchOperation.DeviceRemoval))
                         {
                             if (!_boolRemoveFromList)
                             {

@@ -11,7 +11,6 @@ using TALDENOR.ErrorHandling;
 using TALDENOR.BusinessObjects;
 using TALDENOR.CommonClasses;
 using TALDENOR.BusinessLayer;
-using TALDENOR.Localization;
 
 namespace TALDENOR.UI
 {

@@ -8,7 +8,6 @@ using System.Windows.Media.Animation;
 using TALDENOR.CommonClasses;
 using TALDENOR.BusinessObjects;
 using TALDENOR.BusinessLayer;
-using TALDENOR.DataAccess;
 using IXVEVO.TouchSmart.Library;
 using IXVEVO.TouchSmart.Library.SCHelpers;
 using TALDENOR.Common;

@@ -1497,7 +1497,7 @@ namespace TALDENOR.UI
                         else if (transferStatus.Equals(FONEnumerators.TransferStatus.Cancel))
                         {
                             // delete the file from device as it was cancelled
-                            if (transferredTo.Equals(FONEnumerators.TransferredTo.Device))
+                            if (transferredTo.Equals(FONEnumerators.TransferredTo.Mobile))
                             {
                                 // For a cancelled file, the copy on the target side is deleted. On
                                 // the phone this goes through the device class with the current
@@ -1549,7 +1549,7 @@ namespace TALDENOR.UI
                                 spnlNoImagesTextMessageOnMachine.Visibility = Visibility.Collapsed;
                             }
                         }
-                        else if (transferredTo.Equals(FONEnumerators.TransferredTo.Device))
+                        else if (transferredTo.Equals(FONEnumerators.TransferredTo.Mobile))
                         {
                             // The first file into an empty phone folder hides the empty message.
                             // The name is also added to _lstDeviceFileNames, so dropping the same
