@@ -316,6 +316,16 @@ namespace TALDENOR.Tests
         }
 
         [Fact]
+        public void Get_ConnectionLost_EndsInDeviceNotFound()
+        {
+            ConnectedPhone().ObexDevice.Close();
+
+            _device.SendFileFromDevice(@"\Photos", "a.jpg", Path.Combine(_folder.Pc, "a.jpg"));
+
+            Assert.Equal("Error Machine DeviceNotFound", WaitFor("Error"));
+        }
+
+        [Fact]
         public void AutoSync_CopiesTheSyncFolderToThePc()
         {
             DeviceObject objDevice = ConnectedPhone();
