@@ -238,6 +238,19 @@ namespace TALDENOR.Tests
         }
 
         [Fact]
+        public void PushObexSupport_PhoneWithoutObexFtp_ReceivesTheSetupFile()
+        {
+            DeviceObject objDevice = Phone(strServices: "{00001105-0000-1000-8000-00805F9B34FB}");
+            int intResult;
+            _device.AuthenticateDevice(objDevice, PhoneFolder.Passkey);
+            Assert.Throws<COMException>(() => _device.ConnectDevice(objDevice, out intResult));
+
+            _device.PushObexSupport();
+
+            Assert.True(File.Exists(Path.Combine(_folder.Phones, "Phone", "ObexFTPSetup.cab")));
+        }
+
+        [Fact]
         public void Connect_PhoneWithoutPhotoPath_Throws()
         {
             DeviceObject objDevice = Phone(strPhotoPath: "");

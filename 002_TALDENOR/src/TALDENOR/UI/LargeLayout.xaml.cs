@@ -343,9 +343,9 @@ namespace TALDENOR.UI
                 UserProfileControl.grdUserProfile.Visibility = Visibility.Visible;
                 int ControlCount = grdLargeLayout.Children.Count;
                 // Walks from the end so that removals don't shift indices still to be visited. It
-                // stops at index 2 so the first two children stay: the logout button from the XAML
-                // and the UserProfile added by InitializeControl. Every view swap below relies on
-                // that fixed base of two.
+                // stops at index 2 so the first two children stay: the logout button and
+                // brdLayoutBase from the XAML. Every view swap below relies on that fixed base of
+                // two.
                 for (int i = ControlCount - 1; i >= 2; i--)
                 {
                     if (grdLargeLayout.Children[i] != null)
@@ -371,11 +371,10 @@ namespace TALDENOR.UI
                     // once the sender type matches and ends in the catch below.
                     if (exceptionHRESULT.Equals("0x55555555CUSTOMWINMOB"))
                     {
-                        // Index 2 is the first view above the fixed base, taken here as the search
-                        // view that raised the prompt. With fewer than three children this throws,
-                        // and the catch below reports it as an unknown error.
+                        // Index 2 is the first view above the fixed base, the search view that
+                        // raised the prompt.
                         grdLargeLayout.Children.Remove(grdLargeLayout.Children[2]);
-                        WindowsMobileSupportControl WindowsMobileSupportControl = new WindowsMobileSupportControl((sender as SearchDevices).DeviceObjectInstanceOnSearchDevices.Clone() as BusinessObjects.DeviceObject); 
+                        WindowsMobileSupportControl WindowsMobileSupportControl = new WindowsMobileSupportControl(((sender as SearchDevices).DeviceObjectInstanceOnSearchDevices ?? (sender as SearchDevices).DeviceObjectOfConnectionException).Clone() as BusinessObjects.DeviceObject); 
                         grdLargeLayout.Children.Add(WindowsMobileSupportControl);
 
                         Storyboard StbdLayout = FindResource("OnLoadingGrid") as Storyboard;

@@ -54,6 +54,11 @@ namespace TALDENOR.UI
         /// </summary>
         internal DeviceObject DeviceObjectInstanceOnSearchDevices;
         /// <summary>
+        /// The device of the last connection error, kept after the field above is cleared: the
+        /// Windows Mobile prompt's Yes opens the setup screen for it (LargeLayout).
+        /// </summary>
+        internal DeviceObject DeviceObjectOfConnectionException;
+        /// <summary>
         /// Set by DeviceClass.ConnectDevice in Connect; only 0 leads to the dashboard.
         /// </summary>
         private int _intResultConnect = -4;
@@ -508,23 +513,20 @@ namespace TALDENOR.UI
                         {
                             if (!_boolRemoveFromList)
                             {
-                                if (DeviceObjectInstanceOnSearchDevices != null)
+                                int i = lbxDevices.Items.Count;
+                                for (int j = 0; j < i; j++)
                                 {
-                                    int i = lbxDevices.Items.Count;
-                                    for (int j = 0; j < i; j++)
+                                    // Remove matches with DeviceObject.Equals, while Add below
+                                    // deduplicates by Address only.
+                                    if (((lbxDevices.Items[j] as ListBoxItem).Tag as DeviceObject).Equals(deviceObject))
                                     {
-                                        // Remove matches with DeviceObject.Equals, while Add below
-                                        // deduplicates by Address only.
-                                        if (((lbxDevices.Items[j] as ListBoxItem).Tag as DeviceObject).Equals(deviceObject))
-                                        {
-                                            lbxDevices.Items.RemoveAt(lbxDevices.Items.IndexOf(lbxDevices.Items[j]));
-                                            // Removing item j shifts the next item into slot j.
-                                            // Decrementing both j and the count re-examines that
-                                            // slot. With 3 items and a match at 0, the loop then
-                                            // checks the old item 1 at index 0 with a count of 2.
-                                            i--;
-                                            j--;
-                                        }
+                                        lbxDevices.Items.RemoveAt(lbxDevices.Items.IndexOf(lbxDevices.Items[j]));
+                                        // Removing item j shifts the next item into slot j.
+                                        // Decrementing both j and the count re-examines that
+                                        // slot. With 3 items and a match at 0, the loop then
+                                        // checks the old item 1 at index 0 with a count of 2.
+                                        i--;
+                                        j--;
                                     }
                                 }
                             }
@@ -923,7 +925,7 @@ namespace TALDENOR.UI
                 //Device not found, display No device found
                 if (DeviceObjectInstanceOnSearchDevices != null)
                 {
-                    if (DeviceObjectInstanceOnSearchDevices.IsProfiledDevice && DeviceObjectInstanceOnSearchDevices == null)
+                    if (DeviceObjectInstanceOnSearchDevices.IsProfiledDevice)
                     {
                         tblNoDevices.Text = DeviceObjectInstanceOnSearchDevices.CustomName + " (" + DeviceObjectInstanceOnSearchDevices.Name + ") " + FindResource("SD_IsNotAvailable").ToString();
                         LoadNoPhoneFound();
@@ -1445,6 +1447,7 @@ namespace TALDENOR.UI
             CommonClass.CommonExceptionHandler(_excpCOMForSearchDevices, DeviceObjectInstanceOnSearchDevices, this);
             // Clearing the device returns search notifications to list mode.
             lbxDevices.SelectedIndex = -1;
+            DeviceObjectOfConnectionException = DeviceObjectInstanceOnSearchDevices;
             DeviceObjectInstanceOnSearchDevices = null;
         }
         /// <summary>
