@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -29,6 +30,7 @@ namespace TALDENOR.Tests
         private readonly List<DeviceObject> _lstDevices = new List<DeviceObject>();
         private bool _boolCancel;
         private bool _boolCancelAsked;
+        private DeviceObject _objPhoneToLose;
 
         public DeviceClassTests()
         {
@@ -74,6 +76,8 @@ namespace TALDENOR.Tests
             FONEnumerators.ErrorState errorState, double currentProgress, uint fileSize, ref bool continueNotification, ref byte lpDataBuffer, ref bool cancelSynchronization)
         {
             cancelSynchronization = _boolCancel;
+            if (_objPhoneToLose != null)
+                _objPhoneToLose.ObexDevice.Close();
             Record(transferStatus + " " + errorState);
         }
 
@@ -376,6 +380,49 @@ namespace TALDENOR.Tests
             _device.SynchronizeMobilePhoneWithIXDAVIA(objDevice);
 
             Assert.Equal("Failed Unknown", WaitFor("Failed"));
+        }
+
+        [Fact]
+        public void AutoSync_PhoneLostDuringTheSync_FailsWithDeviceNotFound()
+        {
+            DeviceObject objDevice = ConnectedPhone();
+            PhoneFolder.Write(Path.Combine(_folder.Phones, "Phone"), Path.Combine("Photos", "b.jpg"), "picture b");
+            objDevice.SyncPath = @"\Photos";
+            CommonClass.AutoSynchPathOnMachine = Path.Combine(_folder.Pc, "Phone");
+            _objPhoneToLose = objDevice;
+
+            _device.SynchronizeMobilePhoneWithIXDAVIA(objDevice);
+
+            // AutoSyncControl offers the reconnect for this state.
+            Assert.Equal("Failed DeviceNotFound", WaitFor("Failed"));
+        }
+
+        [Fact]
+        public void AutoSync_NotEnoughSpaceOnThePc_FailsWithoutCopying()
+        {
+            DeviceObject objDevice = ConnectedPhone();
+            PhoneFolder.Write(Path.Combine(_folder.Phones, "Phone"), Path.Combine("Photos", "big.jpg"), new string('x', 2 << 20));
+            objDevice.SyncPath = @"\Photos";
+            // A drive of 1 MB: a tmpfs mounted in the test folder (as root). Mono lists as drives
+            // only the mounts whose source is a path, so the source is named like one.
+            string strDrive = Path.Combine(_folder.Pc, "Drive");
+            Directory.CreateDirectory(strDrive);
+            Process objMount = Process.Start(new ProcessStartInfo("mount", "-t tmpfs -o size=1m /TALDENOR.Tests " + strDrive) { UseShellExecute = false });
+            objMount.WaitForExit();
+            Assert.Equal(0, objMount.ExitCode);
+            try
+            {
+                CommonClass.AutoSynchPathOnMachine = Path.Combine(strDrive, "Phone");
+
+                _device.SynchronizeMobilePhoneWithIXDAVIA(objDevice);
+
+                Assert.Equal("Failed DestinationOutofMemory", WaitFor("Failed"));
+                Assert.False(Directory.Exists(CommonClass.AutoSynchPathOnMachine));
+            }
+            finally
+            {
+                Process.Start(new ProcessStartInfo("umount", strDrive) { UseShellExecute = false }).WaitForExit();
+            }
         }
 
         [Fact]

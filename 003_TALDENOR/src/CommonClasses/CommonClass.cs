@@ -68,7 +68,8 @@ namespace TALDENOR.CommonClasses
         public static event ErrorMessageNOHandler HandleNoOnError;
 
         /// <summary>
-        /// Raised by nothing yet; WindowMain listens to it.
+        /// Raised by NavigateToLargeView when the auto-sync's not enough space message is closed;
+        /// WindowMain listens to it.
         /// </summary>
         public static event NavigateToLargeViewEventHandler OnNavigateToLargeView;
 
@@ -376,6 +377,17 @@ namespace TALDENOR.CommonClasses
             if (ShowErrorControlWithConnectDeviceException != null)
             {
                 ShowErrorControlWithConnectDeviceException(errorState, sender, showOkay);
+            }
+        }
+
+        /// <summary>
+        /// Asks the window to go to the large view.
+        /// </summary>
+        public static void NavigateToLargeView()
+        {
+            if (OnNavigateToLargeView != null)
+            {
+                OnNavigateToLargeView();
             }
         }
 

@@ -148,9 +148,11 @@ namespace TALDENOR.DataLayer
         }
 
         /// <summary>
-        /// Copies the device's sync folder to CommonClass.AutoSynchPathOnMachine. The outcome is
-        /// left for _workerAutoSynchMobile_RunWorkerCompleted: a cancel is sent as its error
-        /// notification with the status Cancelled.
+        /// Copies the device's sync folder to CommonClass.AutoSynchPathOnMachine, unless the drive
+        /// holding that folder has less free space than the sync folder takes: the run then fails
+        /// with DestinationOutofMemory. The outcome is left for
+        /// _workerAutoSynchMobile_RunWorkerCompleted: a cancel is sent as its error notification
+        /// with the status Cancelled.
         /// </summary>
         void _workerAutoSynchMobile_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -161,8 +163,17 @@ namespace TALDENOR.DataLayer
             _strTransferredFileName = objDeviceToSync.SyncPath;
             try
             {
-                Int32 outParam;
-                objDeviceToSync.AMSEngHelper.CopyFolderToPC(objDeviceToSync.SyncPath, CommonClass.AutoSynchPathOnMachine, true, out outParam, GetTransferNotifyHandler(_workerAutoSynchMobile, FONEnumerators.ProgressNotifier.AutoSync));
+                if (GetFolderSize(objDeviceToSync.SyncPath) > GetMachineFreeSpace(CommonClass.AutoSynchPathOnMachine))
+                {
+                    _boolIsTransferAllInErrorState = true;
+                    _enumTransferStatus = FONEnumerators.TransferStatus.Failed;
+                    _enumErrorState = FONEnumerators.ErrorState.DestinationOutofMemory;
+                }
+                else
+                {
+                    Int32 outParam;
+                    objDeviceToSync.AMSEngHelper.CopyFolderToPC(objDeviceToSync.SyncPath, CommonClass.AutoSynchPathOnMachine, true, out outParam, GetTransferNotifyHandler(_workerAutoSynchMobile, FONEnumerators.ProgressNotifier.AutoSync));
+                }
             }
             catch (Exception Ex)
             {
@@ -177,6 +188,27 @@ namespace TALDENOR.DataLayer
                 _enumTransferStatus = FONEnumerators.TransferStatus.Cancelled;
                 _enumErrorState = FONEnumerators.ErrorState.None;
             }
+        }
+
+        /// <summary>
+        /// Free bytes on the machine drive holding the path: the drive whose root is the longest
+        /// start of the path.
+        /// </summary>
+        long GetMachineFreeSpace(string strPath)
+        {
+            string strFullPath = Path.GetFullPath(strPath) + Path.DirectorySeparatorChar;
+            DriveInfo objDriveHolding = null;
+            int intRootLength = 0;
+            foreach (DriveInfo objDrive in DriveInfo.GetDrives())
+            {
+                string strRoot = objDrive.RootDirectory.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (strRoot.Length > intRootLength && strFullPath.StartsWith(strRoot, StringComparison.OrdinalIgnoreCase))
+                {
+                    objDriveHolding = objDrive;
+                    intRootLength = strRoot.Length;
+                }
+            }
+            return objDriveHolding.AvailableFreeSpace;
         }
 
         /// <summary>

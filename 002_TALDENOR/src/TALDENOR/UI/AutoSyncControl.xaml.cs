@@ -190,10 +190,11 @@ namespace TALDENOR.UI
 
                             if (transferStatus.Equals(FONEnumerators.TransferStatus.Failed))
                             {
-                                if (errorState == FONEnumerators.ErrorState.BluetoothPinCodeError)
+                                if (errorState == FONEnumerators.ErrorState.DeviceNotFound)
                                 {
-                                    // PIN failures use the overload that takes a fixed code
-                                    // string. All other failures pass their ErrorState.
+                                    // A lost connection uses the overload that takes a fixed code
+                                    // string, whose Yes reconnects. All other failures pass their
+                                    // ErrorState.
                                     CommonClass.ShowErrorControl(null, "0x80072745", this, true, true);
                                 }
                                 else

@@ -48,6 +48,11 @@ namespace TALDENOR.UI
         /// exits the application if set true
         /// </summary>
         bool _boolExitApplication = false;
+
+        /// <summary>
+        /// asks for the large view when the not enough space message is closed.
+        /// </summary>
+        bool _boolNavigateToLargeView = false;
         
         /// <summary>
         /// checks for the whether it is clicked from transferall
@@ -130,6 +135,12 @@ namespace TALDENOR.UI
                     _boolShowProfile = false;
                     
                     CommonClass.LoadUserProfileControl();
+                }
+                // Only the not enough space message, which auto-sync sends, sets this.
+                if (_boolNavigateToLargeView)
+                {
+                    _boolNavigateToLargeView = false;
+                    CommonClass.NavigateToLargeView();
                 }
                 // This receives the OK button itself as sender, not the stored _objExceptionSender
                 // that Yes and No pass on.
@@ -635,6 +646,7 @@ namespace TALDENOR.UI
                             case FONEnumerators.ErrorState.DestinationOutofMemory:
                                 {
                                     txtMessage.Text = FindResource("ERR_FileofLargeSize").ToString();
+                                    _boolNavigateToLargeView = true;
                                     break;
                                 }
                             case FONEnumerators.ErrorState.CannotDelete:
