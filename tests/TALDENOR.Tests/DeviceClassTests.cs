@@ -230,25 +230,16 @@ namespace TALDENOR.Tests
         }
 
         [Fact]
-        public void Connect_PhoneWithoutObexFtp_Throws()
+        public void Connect_PhoneWithoutObexFtp_ThrowsAndPushObexSupportSendsTheSetupFile()
         {
             DeviceObject objDevice = Phone(strServices: "{00001105-0000-1000-8000-00805F9B34FB}");
             int intResult;
             _device.AuthenticateDevice(objDevice, PhoneFolder.Passkey);
 
             COMException exception = Assert.Throws<COMException>(() => _device.ConnectDevice(objDevice, out intResult));
-
             Assert.Contains("0x88888888CUSTOMOBEXFTP", exception.Message);
-        }
 
-        [Fact]
-        public void PushObexSupport_PhoneWithoutObexFtp_ReceivesTheSetupFile()
-        {
-            DeviceObject objDevice = Phone(strServices: "{00001105-0000-1000-8000-00805F9B34FB}");
-            int intResult;
-            _device.AuthenticateDevice(objDevice, PhoneFolder.Passkey);
-            Assert.Throws<COMException>(() => _device.ConnectDevice(objDevice, out intResult));
-
+            // As the Windows Mobile screen's Send does after the prompt.
             _device.PushObexSupport();
 
             Assert.True(File.Exists(Path.Combine(_folder.Phones, "Phone", "ObexFTPSetup.cab")));
