@@ -250,9 +250,9 @@ namespace AlvoLia
                 // Throws if szSourceFile does not exist, before any thumbnail pause or transfer
                 // begins.
                 FileInfo fi = new FileInfo(szSourceFile);
-                // Files under 200 KB (204800 bytes) are sent unchanged; anything larger goes
-                // through resizing, whether or not it is a picture.
-                if (fi.Length < 200 * 1024)
+                // Files under 200 KB (204800 bytes) and files that are not pictures are sent
+                // unchanged; larger pictures go through resizing.
+                if (fi.Length < 200 * 1024 || !IsImageFile(szSourceFile))
                 {
                     PutFileWithoutResize(szSourceFile, szPath,szFileName,out hr, handler);
                     return;
@@ -541,17 +541,22 @@ namespace AlvoLia
             // GetTempFileName creates a zero-length file, which the resize then writes into as the
             // upload source.
             string fileName = Path.GetTempFileName();
-            AMSEngAppInstance.ResizeImage(imageSource, fileName, width, height);
+            try
+            {
+                AMSEngAppInstance.ResizeImage(imageSource, fileName, width, height);
 
-            PutFileInternal(fileName, imageDestination, imageName, out hr, handler);
-
-                // The temporary copy is removed on a best-effort basis; a delete failure is
-                // ignored. If PutFileInternal throws, this line is not reached.
+                PutFileInternal(fileName, imageDestination, imageName, out hr, handler);
+            }
+            finally
+            {
+                // The temporary copy is removed on a best-effort basis, also when the resize or
+                // the transfer throws; a delete failure is ignored.
                 try
                 {
                     File.Delete(fileName);
                 }
                 catch (Exception) { }
+            }
         }
 
         /// <summary>

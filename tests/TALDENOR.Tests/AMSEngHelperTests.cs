@@ -101,6 +101,11 @@ namespace TALDENOR.Tests
 
             Assert.True(exists);
             Assert.Equal("picture", File.ReadAllText(Path.Combine(_phone, "Photos", "B.JPG")));
+
+            // A file of 200 KB or more that is no picture is sent unchanged, not resized.
+            string song = PhoneFolder.Write(_folder.Pc, "song.mp3", new string('s', 200 * 1024));
+            _helper.PutFile(song, @"\Photos", "song.mp3", out hr);
+            Assert.Equal(File.ReadAllText(song), File.ReadAllText(Path.Combine(_phone, "Photos", "song.mp3")));
         }
 
         [Fact]
