@@ -170,8 +170,9 @@ namespace TALDENOR.Tests
                 _device.UpdateSearchedDevices -= handler;
             }
 
-            Assert.Contains("DeviceArrival Phone 12AB34CD56", lstSeen);
-            Assert.Contains("DeviceRemoval Phone 12AB34CD56", lstSeen);
+            // Each is reported once, and the phone that left is no longer listed.
+            Assert.Equal(new[] { "DeviceArrival Phone 12AB34CD56", "DeviceRemoval Phone 12AB34CD56" }, lstSeen);
+            Assert.DoesNotContain(CommonClass.LstBluetoothDevices, objDevice => objDevice.Address == 0x0012AB34CD56);
         }
 
         [Fact]

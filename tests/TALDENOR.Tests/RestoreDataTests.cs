@@ -42,6 +42,13 @@ namespace TALDENOR.Tests
                 Assert.Equal("DataRoot", xmlRoot.Name);
                 Assert.Equal(CommonClass.AppVersion, xmlRoot.GetAttribute("Version"));
                 Assert.Equal(0, xmlRoot.ChildNodes.Count);
+
+                // A store gone by the time it is loaded is made again and loaded.
+                File.Delete(CommonDataFunctions.DeviceFile);
+                CacheFactory.XmlDevicesListDocument = null;
+                RestoreData.Instance.LoadCacheData();
+                Assert.True(File.Exists(CommonDataFunctions.DeviceFile));
+                Assert.Equal("DataRoot", CacheFactory.XmlDevicesListDocument.DocumentElement.Name);
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Xml;
 using TALDENOR.BusinessLayer;
 using TALDENOR.BusinessObjects;
 using TALDENOR.CommonClasses;
+using TALDENOR.DataLayer;
 using Xunit;
 
 namespace TALDENOR.Tests
@@ -28,9 +29,10 @@ namespace TALDENOR.Tests
         }
 
         /// <summary>
-        /// Saves the phone's settings as the settings screen does and waits until they are on disk.
+        /// Saves the phone's settings as the settings screen does and, unless told not to, waits
+        /// until they are on disk.
         /// </summary>
-        private void SavePhone()
+        private void SavePhone(bool boolWait = true)
         {
             DeviceSettings objSettings = new DeviceSettings();
             objSettings.DeviceAddress = Address;
@@ -41,12 +43,15 @@ namespace TALDENOR.Tests
             objSettings.SyncPath = @"\Photos";
             objSettings.ShowDashboardVisualCue = true;
             Assert.True(_user.SaveDeviceAttributes(objSettings));
-            _store.WaitForStore(xmlStore => xmlStore.DocumentElement.ChildNodes.Count == 1);
+            if (boolWait)
+                _store.WaitForStore(xmlStore => xmlStore.DocumentElement.ChildNodes.Count == 1);
         }
 
         [Fact]
         public void SaveDeviceAttributes_SettingsAreReadBackAsTheProfileAtTheNextStart()
         {
+            // Saved while no store is loaded, as after a failed load.
+            CacheFactory.XmlDevicesListDocument = null;
             SavePhone();
             RestoreData.Instance.LoadCacheData();
 
@@ -74,7 +79,8 @@ namespace TALDENOR.Tests
         [Fact]
         public void DeleteMobileProfile_RemovesTheProfileFromCacheAndDisk()
         {
-            SavePhone();
+            // Deleted while the save may still be writing.
+            SavePhone(false);
 
             Assert.True(_user.DeleteMobileProfile(Address.ToString()));
 

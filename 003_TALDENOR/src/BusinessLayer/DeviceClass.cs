@@ -139,8 +139,6 @@ namespace TALDENOR.BusinessLayer
             DeviceIntractionInstance.NotifyTransferComplete += new DeviceIntraction.NotifyTransferCompleteEventHandler(objDeviceIntraction_NotifyTransferComplete);
             DeviceIntractionInstance.NotifyTransferCanceled += new DeviceIntraction.NotifyTransferCanceledEventHandler(objDeviceIntraction_NotifyTransferCanceled);
             DeviceIntractionInstance.NotifyTransferError += new DeviceIntraction.FileTransferErrorEventHandler(objDeviceIntraction_NotifyTransferError);
-            // This subscription is made here and again in MonitorDevices. Each extra attachment
-            // makes every arrival or removal run the handler one more time.
             DeviceIntractionInstance.NotifyAddRemoveDevice += new DeviceIntraction.AddRemoveDeviceEventHandler(objDeviceIntraction_NotifyAddRemoveDevice);
             DeviceIntractionInstance.NotifyOnAuthenticate += new DeviceIntraction.AuthenticateDeviceEventHandler(DeviceIntractionInstance_NotifyOnAuthenticate);
             DeviceIntractionInstance.NotifyTransferAlreadyInProgress += new DeviceIntraction.NotifyTransferAlreadyInProgressEventHandler(DeviceIntractionInstance_NotifyTransferAlreadyInProgress);
@@ -273,6 +271,8 @@ namespace TALDENOR.BusinessLayer
                             ExceptionLogger.AppendToLog(DeviceIntractionInstance.excepUnhandledDuringTransfer);
                         }
                         UpdateDashBoardProgressBar(strFilePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        _dblProgressForDefaultTotalLength = 0;
+                        boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
                         {
                             EnableDashboard(true);
@@ -328,6 +328,8 @@ namespace TALDENOR.BusinessLayer
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
                         UpdateDashBoardProgressBar(strFilePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        _dblProgressForDefaultTotalLength = 0;
+                        boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
                         {
                             EnableDashboard(true);
@@ -395,9 +397,8 @@ namespace TALDENOR.BusinessLayer
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
                         UpdateDashBoardProgressBar(strImagePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
-                        // The simulated-progress state is reset only on a dashboard completion.
-                        // Cancel and error do not reset it, so the next unknown-size transfer
-                        // resumes from the old value instead of 50.
+                        // The simulated-progress state is reset at the end of every dashboard
+                        // transfer, so the next unknown-size transfer starts again from 50.
                         _dblProgressForDefaultTotalLength = 0;
                         boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
@@ -551,8 +552,8 @@ namespace TALDENOR.BusinessLayer
         /// </summary>
         public void MonitorDevices()
         {
-            // This attaches the handler a further time on each call. StopDeviceSearch removes only
-            // one attachment per call.
+            // The handler is taken off first, so it stays attached once however often this is called.
+            DeviceIntractionInstance.NotifyAddRemoveDevice -= new DeviceIntraction.AddRemoveDeviceEventHandler(objDeviceIntraction_NotifyAddRemoveDevice);
             DeviceIntractionInstance.NotifyAddRemoveDevice += new DeviceIntraction.AddRemoveDeviceEventHandler(objDeviceIntraction_NotifyAddRemoveDevice);
             DeviceIntractionInstance.MonitorDevices();
         }
@@ -667,7 +668,7 @@ namespace TALDENOR.BusinessLayer
         /// </summary>
         /// <param name="folderSize"></param>
         /// <returns></returns>
-        public uint GetFolderSize(string folderSize)
+        public long GetFolderSize(string folderSize)
         {
             return DeviceIntractionInstance.GetFolderSize(folderSize);
         }

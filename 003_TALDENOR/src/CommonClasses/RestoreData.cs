@@ -151,13 +151,14 @@ namespace TALDENOR.CommonClasses
         }
 
         /// <summary>
-        /// Function adds the file access control for all the users based on the filename.
+        /// Function lets all the users of the machine read and write the file or folder based on the filename.
         /// </summary>
         /// <param name="FileName">File to which File access must be given.</param>
         public void AddDirectorySecurity(string FileName)
         {
-            string userName = "Everyone";
-            FileSystemRights rights = FileSystemRights.FullControl;
+            // The built-in Users group by its well-known SID, whose name differs by language.
+            SecurityIdentifier userName = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+            FileSystemRights rights = FileSystemRights.Modify;
             AccessControlType control = AccessControlType.Allow;
             // Create a new DirectoryInfo object.
             DirectoryInfo dirInfo = new DirectoryInfo(FileName);

@@ -48,7 +48,7 @@ namespace TALDENOR.DataLayer
 
         public XmlDocument LoadXMLFile(string XMLFileName)
         {
-            if (System.Threading.Monitor.TryEnter(objLocker))
+            if (System.Threading.Monitor.TryEnter(objLocker, Timeout.Infinite))
             {
                 try
                 {
@@ -86,7 +86,7 @@ namespace TALDENOR.DataLayer
         private void SaveXml(object objXml)
         {
             XmlDocument tempXml = objXml as XmlDocument;
-            if (System.Threading.Monitor.TryEnter(objLocker, 1000))
+            if (System.Threading.Monitor.TryEnter(objLocker, Timeout.Infinite))
             {
                 try
                 {
@@ -140,6 +140,11 @@ namespace TALDENOR.DataLayer
 
         public void StartSaveXMLFileThread(XmlDocument xDocUser)
         {
+            // An earlier save ends first, so the saves reach the file in the order they are asked.
+            if (_threadWriteXML.IsAlive)
+            {
+                _threadWriteXML.Join();
+            }
             if (_threadWriteXML.ThreadState != System.Threading.ThreadState.Running &&
                 _threadWriteXML.ThreadState != System.Threading.ThreadState.AbortRequested &&
                 _threadWriteXML.ThreadState != System.Threading.ThreadState.StopRequested &&
@@ -148,7 +153,8 @@ namespace TALDENOR.DataLayer
                 _threadWriteXML = new Thread(_thrdsaveUserData);
                 _threadWriteXML.Name = "WriteXML" + System.DateTime.Now.ToLongDateString();
                 _threadWriteXML.SetApartmentState(ApartmentState.STA);
-                _threadWriteXML.Start(xDocUser);
+                // The thread saves a copy, so changes made to the document meanwhile do not meet the writing.
+                _threadWriteXML.Start(xDocUser.Clone());
             }
         }
 
@@ -164,7 +170,7 @@ namespace TALDENOR.DataLayer
                 XmlDocument docResult = new XmlDocument();
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.ConformanceLevel = ConformanceLevel.Auto;
-                XmlReader xReaderFile = XmlReader.Create(XMLFileName, settings);
+                XmlReader xReaderFile = null;
                 XmlTextReader xReader = new XmlTextReader(XMLFileName);
                 xReader.XmlResolver = null;
                 try
@@ -172,6 +178,7 @@ namespace TALDENOR.DataLayer
                    
                     if (File.Exists(XMLFileName))
                     {
+                        xReaderFile = XmlReader.Create(XMLFileName, settings);
                         docResult.Load(xReaderFile);
 
                         XmlElement rootNode = docResult.DocumentElement;

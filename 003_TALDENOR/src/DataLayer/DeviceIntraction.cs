@@ -456,9 +456,13 @@ namespace TALDENOR.DataLayer
             DeviceObject objDeviceObject = ConversionInstance.ConvertToDeviceObject(obexDevice);
             DeviceObject objProfiledDevice = UpdateDeviceForProfileProperties(objDeviceObject);
 
-            // A removed device is also added to the list when absent. Contains uses DeviceObject
-            // equality, which is not defined here.
-            if (!CommonClass.LstBluetoothDevices.Contains(objProfiledDevice))
+            // A removed device leaves the list; an arrived one is added when absent. Contains and
+            // Remove match devices by address.
+            if (action == 0)
+            {
+                CommonClass.LstBluetoothDevices.Remove(objProfiledDevice);
+            }
+            else if (!CommonClass.LstBluetoothDevices.Contains(objProfiledDevice))
             {
                 CommonClass.LstBluetoothDevices.Add(objProfiledDevice);
             }
@@ -998,10 +1002,10 @@ namespace TALDENOR.DataLayer
         /// The folder size in mobile phone
         /// </summary>
         /// <param name="folderPath">The folder path.</param>
-        public uint GetFolderSize(string folderPath)
+        public long GetFolderSize(string folderPath)
         {
             ObexFileItem Fileitem = null;
-            uint nSizeUsed = 0;
+            long nSizeUsed = 0;
             Int32 outParam;
             ObexFileItemCollection ExpansionPackArrayList = _AMSEngHelpInstance.GetFileList(folderPath, out outParam);
             if (ExpansionPackArrayList != null)
@@ -1009,8 +1013,8 @@ namespace TALDENOR.DataLayer
                 for (uint i = 0; i < ExpansionPackArrayList.Count; ++i)
                 {
                     Fileitem = ExpansionPackArrayList.GetFileItem(i);
-                    // Other item types are not counted. A uint sum wraps silently past 4 GiB, and
-                    // folders add whatever size the device reports for them.
+                    // Other item types are not counted, and folders add whatever size the device
+                    // reports for them.
                     if (Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FILE || Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER)
                     {
                         nSizeUsed += Fileitem.Size;

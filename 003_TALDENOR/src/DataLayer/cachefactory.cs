@@ -25,6 +25,7 @@ namespace TALDENOR.DataLayer
 
         private DataIntraction DataIntractionInstance = DataIntraction.Instance;
         private Thread _threadGetDataForCache;
+        private object objFillCacheLocker = new object();
         private static XmlDocument _xmlDevicesListDocument;
         private static XmlDocument _xmlConfigurationDocument;
 
@@ -49,18 +50,21 @@ namespace TALDENOR.DataLayer
         {
             // A new load thread starts only when no earlier one is running, sleeping or being
             // stopped, so bursts of watcher events do not pile up parallel loads of the same file.
-            if (_threadGetDataForCache == null || (
-                _threadGetDataForCache.ThreadState != ThreadState.Running &&
-                _threadGetDataForCache.ThreadState != ThreadState.StopRequested &&
-                _threadGetDataForCache.ThreadState != ThreadState.AbortRequested &&
-                _threadGetDataForCache.ThreadState != ThreadState.WaitSleepJoin)
-                )
+            lock (objFillCacheLocker)
             {
-                _threadGetDataForCache = new Thread(LoadCacheDataInThread);
-                // The COM components in the engine require that the 
-                // the engine runs in a STAThread -Across AppDomains
-                _threadGetDataForCache.SetApartmentState(ApartmentState.STA);
-                _threadGetDataForCache.Start();
+                if (_threadGetDataForCache == null || (
+                    _threadGetDataForCache.ThreadState != ThreadState.Running &&
+                    _threadGetDataForCache.ThreadState != ThreadState.StopRequested &&
+                    _threadGetDataForCache.ThreadState != ThreadState.AbortRequested &&
+                    _threadGetDataForCache.ThreadState != ThreadState.WaitSleepJoin)
+                    )
+                {
+                    _threadGetDataForCache = new Thread(LoadCacheDataInThread);
+                    // The COM components in the engine require that the 
+                    // the engine runs in a STAThread -Across AppDomains
+                    _threadGetDataForCache.SetApartmentState(ApartmentState.STA);
+                    _threadGetDataForCache.Start();
+                }
             }
         }
 
@@ -207,11 +211,17 @@ namespace TALDENOR.DataLayer
 
             XmlDocument xmlDevicesDocument = CacheFactory.XmlDevicesListDocument;
             // The getter never returns null, so this branch always runs; with no loaded file the
-            // document is empty and DocumentElement is null.
+            // document is empty and gets the root element that the data file starts with.
             if (xmlDevicesDocument != null)
             {
                 XmlElement deviceElement;
                 XmlElement rootElement = xmlDevicesDocument.DocumentElement;
+                if (rootElement == null)
+                {
+                    rootElement = xmlDevicesDocument.CreateElement("DataRoot");
+                    rootElement.SetAttribute("Version", CommonClass.AppVersion);
+                    xmlDevicesDocument.AppendChild(rootElement);
+                }
                 XmlAttribute deviceAttribute;
                 //Find by Address
                 XmlElement deviceNodeWithGivenAddress = (XmlElement)xmlDevicesDocument.SelectSingleNode("DataRoot/Device[@Address='" + address.ToString() + "']");
@@ -256,7 +266,6 @@ namespace TALDENOR.DataLayer
                             deviceAttribute.Value = nameValueCollection.Get(key);
                             deviceElement.SetAttributeNode(deviceAttribute);
                         }
-                        // With an empty document the root element is null and this append throws.
                         rootElement.AppendChild(deviceElement);
                         returnValue = true;
                     }
