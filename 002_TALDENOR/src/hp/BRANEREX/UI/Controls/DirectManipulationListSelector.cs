@@ -69,9 +69,19 @@ namespace hp.BRANEREX.UI.Controls
 
         void DirectManipulationListSelector_Loaded(object sender, RoutedEventArgs e)
         {
-            // SelectedItems returns null until this has run.
-            _lstSelectedItems = new List<ListBoxItem>();
-            _lstSelectedIndexes = new List<int>();
+            // SelectedItems returns null until this has run. A reload keeps the lists, since the
+            // containers keep their selection.
+            if (_lstSelectedItems == null)
+            {
+                _lstSelectedItems = new List<ListBoxItem>();
+                _lstSelectedIndexes = new List<int>();
+            }
+            else if (SelectionMode == SelectionMode.Multiple)
+            {
+                // In Multiple mode SetSelectedIndex toggles, so running it again would flip the
+                // item at SelectedIndex.
+                return;
+            }
             // Applies any SelectedIndex set before load, since the change callback finds no
             // containers before they are generated.
             SetSelectedIndex();
@@ -176,7 +186,9 @@ namespace hp.BRANEREX.UI.Controls
             _startPosition = Mouse.GetPosition(this);
             _moved = false;
             // Each press subscribes, and button-up unsubscribes. If button-up never reaches this
-            // control, ReleaseTargetRendering is the other place that unsubscribes.
+            // control, ReleaseTargetRendering is the other place that unsubscribes. Removing first
+            // keeps a single subscription when a press follows a missed button-up.
+            CompositionTarget.Rendering -= CompositionTarget_RenderingHandler;
             CompositionTarget.Rendering += CompositionTarget_RenderingHandler;
         }
 
@@ -208,7 +220,7 @@ namespace hp.BRANEREX.UI.Controls
                 {
                     if (SelectionMode != SelectionMode.Single)
                     {
-                        if (_lstSelectedIndexes.Contains(SelectedIndex))
+                        if (_lstSelectedIndexes.Contains(index))
                         {
                             ItemReSelectedEventArgs itemReSelectedArgs = new ItemReSelectedEventArgs(ItemReSelectedEvent, _potentialSelectedItem);
                             itemReSelectedArgs.Source = this;

@@ -153,8 +153,8 @@ namespace hp.BRANEREX.UI.Controls
                 {
                     case Orientation.Horizontal:
                         // No pointer movement in the last frame means no throw: the content stays
-                        // where the finger left it.
-                        if(_lastPosition.X != Mouse.GetPosition((IInputElement)this).X)
+                        // where the finger left it. Nor is there one without item extent to snap to.
+                        if(_lastPosition.X != Mouse.GetPosition((IInputElement)this).X && _totalItemExtent > 0)
                         {
                             double itemWidth = _totalItemExtent / (InternalChildren.Count);
                             // The throw is the last per-frame pointer delta times 10, snapped to
@@ -183,7 +183,7 @@ namespace hp.BRANEREX.UI.Controls
                         }
                         break;
                     case Orientation.Vertical:
-                         if(_lastPosition.Y != Mouse.GetPosition((IInputElement)this).Y)
+                         if(_lastPosition.Y != Mouse.GetPosition((IInputElement)this).Y && _totalItemExtent > 0)
                          {
                             double itemWidth = _totalItemExtent / (InternalChildren.Count);
                             // Same throw-and-snap as the horizontal case, measured along Y. Item
@@ -286,15 +286,17 @@ namespace hp.BRANEREX.UI.Controls
                     {
                         case Orientation.Horizontal:
                             // At the target, any overshoot past an edge (left by the rubber band)
-                            // shrinks by the fraction Inertia each frame. The 0.05 tolerance ends
-                            // this, and only then is the per-frame handler removed.
+                            // shrinks by the fraction Inertia each frame. The end edge is never
+                            // above 0, so content shorter than the panel returns to the start. The
+                            // 0.05 tolerance ends this, and only then is the per-frame handler
+                            // removed.
                             if (LocationOffset > .05)
                             {
                                 LocationOffset -= LocationOffset * Inertia;
                             }
-                            else if (LocationOffset < DesiredSize.Width - _totalItemExtent - .05)
+                            else if (LocationOffset < Math.Min(0, DesiredSize.Width - _totalItemExtent) - .05)
                             {
-                                LocationOffset = LocationOffset - (LocationOffset - (DesiredSize.Width - _totalItemExtent)) * Inertia;
+                                LocationOffset = LocationOffset - (LocationOffset - Math.Min(0, DesiredSize.Width - _totalItemExtent)) * Inertia;
                             }
                             else
                             {
@@ -307,9 +309,9 @@ namespace hp.BRANEREX.UI.Controls
                             {
                                 LocationOffset -= LocationOffset * Inertia;
                             }
-                            else if (LocationOffset < DesiredSize.Height - _totalItemExtent - .05)
+                            else if (LocationOffset < Math.Min(0, DesiredSize.Height - _totalItemExtent) - .05)
                             {
-                                LocationOffset = LocationOffset - (LocationOffset - (DesiredSize.Height - _totalItemExtent)) * Inertia;
+                                LocationOffset = LocationOffset - (LocationOffset - Math.Min(0, DesiredSize.Height - _totalItemExtent)) * Inertia;
                             }
                             else
                             {
@@ -327,9 +329,9 @@ namespace hp.BRANEREX.UI.Controls
 
         public void ScrollToTop()
         {
-            // Only LocationOffset changes. While the rendering handler is attached, the following
-            // frames ease it back toward TargetOffset.
-            LocationOffset = 0;
+            // TargetOffset moves too, so an attached rendering handler does not ease the content
+            // back.
+            LocationOffset = TargetOffset = 0;
         }
 
         public void ScrollToBottom()
@@ -338,10 +340,10 @@ namespace hp.BRANEREX.UI.Controls
             {
                 case Orientation.Horizontal:
                     // The parent must be a FrameworkElement or this cast throws.
-                    LocationOffset = _totalItemExtent - ((FrameworkElement)Parent).ActualWidth;
+                    LocationOffset = TargetOffset = ((FrameworkElement)Parent).ActualWidth - _totalItemExtent;
                     break;
                 case Orientation.Vertical:
-                    LocationOffset = _totalItemExtent - ((FrameworkElement)Parent).ActualHeight;
+                    LocationOffset = TargetOffset = ((FrameworkElement)Parent).ActualHeight - _totalItemExtent;
                     break;
             }
         }
@@ -363,7 +365,7 @@ namespace hp.BRANEREX.UI.Controls
             _numKids = InternalChildren.Count;
             // Slot positions are rebuilt on the next arrange after every measure.
             _childLocationInvalidated = true;
-            _totalItemExtent = 0;
+            _totalItemExtent = _dimensionExtent = 0;
 
             // An empty panel has nothing to scroll, so the offsets go back to the start.
             if (InternalChildren.Count == 0)

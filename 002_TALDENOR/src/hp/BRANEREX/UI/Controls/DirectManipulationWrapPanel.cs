@@ -186,7 +186,7 @@ namespace hp.BRANEREX.UI.Controls
                         // A flick projects the last frame's movement times 10 and rounds to a
                         // whole row. Example: _h 100, offset -230, last frame moved up 8 px gives
                         // -230 - 80 = -310, which rounds to -300.
-                        if (_lastPosition.Y != Mouse.GetPosition(this).Y)
+                        if (_lastPosition.Y != Mouse.GetPosition(this).Y && _h > 0)
                         {
                             TargetOffset = _h * Math.Round((LocationOffset -
                                           ((_lastPosition.Y -
@@ -198,8 +198,6 @@ namespace hp.BRANEREX.UI.Controls
                                 TargetOffset = 0;
                             else if (TargetOffset < this.ActualHeight - _numRows * _h)
                                 TargetOffset = this.ActualHeight - _numRows * _h;
-                            else if (TargetOffset == 0)
-                                TargetOffset = -_h;
 
                         }
                         else
@@ -208,9 +206,10 @@ namespace hp.BRANEREX.UI.Controls
 
                     case Orientation.Vertical:
 
-                        // If the pointer did not move on the last frame, no snap is chosen. The
-                        // target stays at the current offset and only the bounce-back runs.
-                        if (_lastPosition.X != Mouse.GetPosition(this).X)
+                        // If the pointer did not move on the last frame, or no cell has a size
+                        // yet, no snap is chosen. The target stays at the current offset and only
+                        // the bounce-back runs.
+                        if (_lastPosition.X != Mouse.GetPosition(this).X && _w > 0)
                         {
                             TargetOffset = _w * Math.Round((LocationOffset -
                                           ((_lastPosition.X -
@@ -319,19 +318,19 @@ namespace hp.BRANEREX.UI.Controls
                 }
                 else
                 {
-                    if (_numRows < 4) _numRows = 4;
                     switch (Orientation)
                     {
                         case Orientation.Horizontal:
-                            // Offsets past either end decay by Inertia per frame. The 0.05
+                            // Offsets past either end decay by Inertia per frame. The end is
+                            // never above 0, so content that fits returns to the start. The 0.05
                             // tolerance lets the loop end, and once in bounds the handler
                             // unsubscribes.
                             if (LocationOffset > 0.05)
                                 LocationOffset -= (LocationOffset) * Inertia;
                             else
-                                if (LocationOffset < this.ActualHeight - _numRows * _h - 0.05)
+                                if (LocationOffset < Math.Min(0, this.ActualHeight - _numRows * _h) - 0.05)
                                 LocationOffset -= (LocationOffset -
-                                    (this.ActualHeight - _numRows * _h)) * Inertia;
+                                    Math.Min(0, this.ActualHeight - _numRows * _h)) * Inertia;
                             else
                             {
                                 _handlerAssigned = false;
@@ -342,9 +341,9 @@ namespace hp.BRANEREX.UI.Controls
                             if (LocationOffset > 0.05)
                                 LocationOffset -= (LocationOffset) * Inertia;
                             else
-                              if (LocationOffset < this.ActualWidth - _numColumns * _w - 0.05)
+                              if (LocationOffset < Math.Min(0, this.ActualWidth - _numColumns * _w) - 0.05)
                                 LocationOffset -= (LocationOffset -
-                                    (this.ActualWidth - _numColumns * _w)) * Inertia;
+                                    Math.Min(0, this.ActualWidth - _numColumns * _w)) * Inertia;
                             else
                             {
                                 _handlerAssigned = false;
@@ -660,7 +659,7 @@ namespace hp.BRANEREX.UI.Controls
                         ShowingListBegin = 0;
                     else
                         ShowingListBegin = Math.Min(1,
-                            LocationOffset / ((double)EdgeItemFadeNumber * _h));
+                            Math.Abs(LocationOffset) / ((double)EdgeItemFadeNumber * _h));
 
                     if (LocationOffset <= this.ActualHeight - _numRows * _h)
                         ShowingListEnd = 0;
@@ -695,12 +694,12 @@ namespace hp.BRANEREX.UI.Controls
         }
 
         /// <summary>
-        /// Only LocationOffset changes. While the Rendering handler is subscribed and idle, easing
-        /// pulls it back toward TargetOffset.
+        /// TargetOffset moves too, so a subscribed Rendering handler does not ease the content
+        /// back.
         /// </summary>
         public void ScrollToTop()
         {
-            LocationOffset = 0;
+            TargetOffset = LocationOffset = 0;
         }
 
         /// <summary>
@@ -718,14 +717,14 @@ namespace hp.BRANEREX.UI.Controls
             switch (this.Orientation)
             {
                 case Orientation.Horizontal:
-                    LocationOffset = (SelectedIndex / _numColumns) * child.ActualHeight +
+                    TargetOffset = LocationOffset = (SelectedIndex / _numColumns) * child.ActualHeight +
                         child.ActualHeight - Math.Abs(TargetOffset) -
-                        (this.Parent as FrameworkElement).ActualWidth;
+                        (this.Parent as FrameworkElement).ActualHeight;
                     break;
                 case Orientation.Vertical:
-                    LocationOffset = (SelectedIndex / _numRows) * child.ActualWidth +
+                    TargetOffset = LocationOffset = (SelectedIndex / _numRows) * child.ActualWidth +
                         child.ActualWidth - Math.Abs(TargetOffset) -
-                        (this.Parent as FrameworkElement).ActualHeight;
+                        (this.Parent as FrameworkElement).ActualWidth;
 
                     break;
             }
