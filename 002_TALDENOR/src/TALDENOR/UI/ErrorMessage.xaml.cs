@@ -214,6 +214,8 @@ namespace TALDENOR.UI
                 {
                     this.btnOk = (Button)Template.FindName("btnOk", this);
                 }
+                // Removed first, so a Show before Loaded and Loaded itself hook the buttons once.
+                SetHandles(false);
                 SetHandles(true);
             }
             catch (Exception exception)
@@ -327,8 +329,10 @@ namespace TALDENOR.UI
             {
                 // The control is hidden before the handler runs, so if the handler shows another
                 // message here, that message stays visible. The code passed on is the one set by
-                // the last yes/no Show.
+                // the last yes/no Show. The auto-sync and delete flag is answered too, so a later
+                // prompt's No is handled.
                 Close();
+                _boolIsClickedFromTransferAll = false;
                 CommonClass.HandleYesForError(_objExceptionSender, _strExceptionMessage);
             }
             catch (Exception exception)

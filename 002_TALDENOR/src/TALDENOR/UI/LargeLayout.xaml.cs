@@ -44,10 +44,9 @@ namespace TALDENOR.UI
             // InitializeControl runs before this and hands the UserProfile the current
             // _lstDeviceObject before any profiles are read.
             DeviceClassInstance = BusinessLayer.DeviceClass.Instance;
-            StartBluetoothMonitor();
-            // Runs after monitoring starts, so an update handled before this returns is matched
-            // against the initial empty list and stored as not profiled.
+            // Profiles are read before monitoring starts, so every update is matched against them.
             GetProfilesFromXML();
+            StartBluetoothMonitor();
         }
 
         /// <summary>
@@ -205,6 +204,8 @@ namespace TALDENOR.UI
             CommonClasses.CommonClass.HandleYesOnError -= CommonClass_HandleYesOnError;
             CommonClasses.CommonClass.HandleNoOnError -= CommonClass_HandleNoOnError;
             CommonClasses.CommonClass.onUnloadAutoSynchControl -= CommonClass_onUnloadAutoSynchControl;
+            CommonClasses.CommonClass.OnPreloaderVisibilityChange -= CommonClass_OnPreloaderVisibilityChange;
+            DeviceClassInstance.UpdateSearchedDevices -= DeviceClassInstance_UpdateSearchedDevices;
         }
 
         void CommonClass_onUnloadAutoSynchControl(object sender, bool boolHasTansferCancelled)

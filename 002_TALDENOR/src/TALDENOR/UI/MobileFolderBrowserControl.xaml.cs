@@ -40,16 +40,13 @@ namespace TALDENOR.UI
         {
             InitializeComponent();
             Loaded += new RoutedEventHandler(FolderBrowserControl_Loaded);
+            Unloaded += new RoutedEventHandler(FolderBrowserControl_Unloaded);
 
             lbxFolderBrowser.MouseDoubleClick += new MouseButtonEventHandler(lbxFolderBrowser_MouseDoubleClick);
             lbxFolderBrowser.MouseLeftButtonUp += new MouseButtonEventHandler(lbxFolderBrowser_MouseLeftButtonUp);
             btnBack.Click += new RoutedEventHandler(btnBack_Click);
             btnDone.Click += new RoutedEventHandler(btnDone_Click);
             btnCancel.Click += new RoutedEventHandler(btnCancel_Click);
-            // Pairs with btnDone_Click, which makes Done and Cancel unfocusable while the
-            // select-folder error is shown; this handler restores their focus once that error is
-            // acknowledged.
-            C.HandleOkOnError += new C.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
             this._deviceObjectInstanceOnMobileFolderBrowser = device;
         }
         #endregion
@@ -75,6 +72,10 @@ namespace TALDENOR.UI
         {
             try
             {
+                // Pairs with btnDone_Click, which makes Done and Cancel unfocusable while the
+                // select-folder error is shown; this handler restores their focus once that error is
+                // acknowledged. The event is static, so the handler is attached only while loaded.
+                C.HandleOkOnError += new C.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
                 btnDone.IsDefault = true;
                 tblFonName.Text = _deviceObjectInstanceOnMobileFolderBrowser.CustomName;
                 // Every load restarts browsing at the root, written as a lone separator. A path of
@@ -88,6 +89,11 @@ namespace TALDENOR.UI
             }
         }
 
+        private void FolderBrowserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            C.HandleOkOnError -= new C.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
+        }
+
         private void lbxFolderBrowser_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
         }
@@ -99,7 +105,7 @@ namespace TALDENOR.UI
                 // At root the name is appended without a second separator, e.g. "\" + "DCIM" gives
                 // "\DCIM"; deeper levels add one, giving "\DCIM\Camera". Leaving root is also what
                 // turns Back on.
-                if (C.NavigationPathOfMobile.Length == 1)
+                if (C.NavigationPathOfMobile.Length == 1 && lbxFolderBrowser.SelectedIndex >= 0)
                 {
                     btnBack.IsEnabled = true;
                     C.NavigationPathOfMobile += ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;

@@ -58,6 +58,7 @@ namespace TALDENOR.UI
             // The overlay starts hidden and is shown by its owner for a transfer. The Return key
             // cancels the same way the cancel button does.
             this.Visibility = System.Windows.Visibility.Hidden;
+            this.KeyUp -= new KeyEventHandler(ProgressBarControlDashboard_KeyUp);
             this.KeyUp += new KeyEventHandler(ProgressBarControlDashboard_KeyUp);
         }
 
@@ -155,6 +156,8 @@ namespace TALDENOR.UI
             // not decoded at full size for a thumbnail.
             bmpimage.DecodePixelWidth = 50;
             bmpimage.EndInit();
+            // Frozen, so the dispatcher's thread may use the image this thread made.
+            bmpimage.Freeze();
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send,
                   new System.Threading.SendOrPostCallback((d) =>
                   this.imgFileBeingTransfered.SetValue(System.Windows.Controls.Image.SourceProperty, bmpimage)), null);

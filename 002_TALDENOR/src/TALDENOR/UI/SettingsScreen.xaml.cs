@@ -69,7 +69,7 @@ namespace TALDENOR.UI
         }
 
         /// <summary>
-        /// Detaches the event handlers attached in the constructor
+        /// Detaches the event handlers attached in the constructor and the static one attached on load
         /// </summary>
         void UnloadControls()
         {
@@ -78,6 +78,7 @@ namespace TALDENOR.UI
 
             txtPhoneName.KeyDown -= new System.Windows.Input.KeyEventHandler(txtPhoneName_KeyDown);
             txtPhoneName.TextChanged -= new TextChangedEventHandler(txtPhoneName_TextChanged);
+            MobileFolderBrowserControl.OnHideMobileFolderBrowser -= new MobileFolderBrowserControl.HideMobileFolderBrowserEventHandler(MobileFolderBrowserControl_OnHideMobileFolderBrowser);
         }
 
         /// <summary>

@@ -26,9 +26,9 @@ namespace TALDENOR.UI
         private DeviceClass DeviceClassInstance;
 
         /// <summary>
-        /// Contains the devices.
+        /// Contains the devices; empty until they are fetched.
         /// </summary>
-        private List<DeviceSettings> lstDeviceObject;
+        private List<DeviceSettings> lstDeviceObject = new List<DeviceSettings>();
 
         /// <summary>
         /// Hold deleting list item.
@@ -121,11 +121,12 @@ namespace TALDENOR.UI
                 catch (Exception ex)
                 {
                     // Matched by message text, so this breaks if the business layer rewords it.
-                    // Other fetch errors are silently ignored here.
+                    // Other fetch errors are only logged, and the list held so far is shown.
                     if (ex.Message.Contains("Corrupted data source."))
                     {
                         CommonClass.ShowErrorControl(null, this.FindResource("ERR_CorruptedDataSource").ToString(), this, true);
                     }
+                    ErrorHandling.ExceptionLogger.AppendToLog(ex);
                 }
 
                 //Check whether any device available or not

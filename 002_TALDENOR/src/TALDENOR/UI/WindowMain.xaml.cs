@@ -156,7 +156,7 @@ namespace TALDENOR.UI
         private void UnHookEvents()
         {
             //unhook from layout state change events
-            this.SmartCenterSupport.LayoutChanged -= new EventHandler<LayoutChangedArgs>(SmartCenterSupport_LayoutChanged);
+            InstanceSmartCenter.LayoutChanged -= new EventHandler<LayoutChangedArgs>(SmartCenterSupport_LayoutChanged);
             
             //unhook from theme changes
             InstanceSmartCenter.DictionaryChanged -= new EventHandler<ThemeChangedArgs>(InstanceSmartCenter_DictionaryChanged);
