@@ -420,12 +420,13 @@ namespace TALDENOR.UI
             // for this handler instead of authenticating the device itself.
             _boolHasMobilePhoneInitiatedTheAuthentication = true;
             // Blocks the thread that raised VerifyPairingKey until _workerDashboardLoader_DoWork
-            // sets the event in its finally block. The handler posts the UI work before it blocks,
-            // so it must be raised off the dispatcher thread. On the UI thread, neither the
-            // passkey panel nor the Next click could ever run.
+            // sets the event in its finally block, or Back or Logout on the passkey panel sets it
+            // with an empty key, which refuses the pairing. The handler posts the UI work before
+            // it blocks, so it must be raised off the dispatcher thread. On the UI thread, neither
+            // the passkey panel nor the Next click could ever run.
             _areMobileInitiatedAuthentication.WaitOne();
             pairingCode = _strAuthenticationKeyForMobileInitiatedProcess;
-            boolcontinue = true;
+            boolcontinue = !string.IsNullOrEmpty(pairingCode);
         }
 
         private void DeviceClassInstance_UpdateSearchedDevices(FONEnumerators.SearchOperation operation, DeviceObject deviceObject)
@@ -887,13 +888,20 @@ namespace TALDENOR.UI
         {
             try
             {
-                // Closes the connection and stops the timer and connect thread before navigating
-                // away.
+                // Releases a VerifyPairingKey handler waiting for the passkey, with an empty key,
+                // then closes the connection and stops the timers and connect thread before
+                // navigating away.
+                _strAuthenticationKeyForMobileInitiatedProcess = string.Empty;
+                _areMobileInitiatedAuthentication.Set();
                 DeviceClassInstance.CloseCurrentConnection();
                 CommonClass.ShowPreloader(Visibility.Hidden);
                 if (DeviceSearchTimer != null)
                 {
                     DeviceSearchTimer.Stop();
+                }
+                if (_timerConnectingToProfileDevice != null)
+                {
+                    _timerConnectingToProfileDevice.Stop();
                 }
                 if (_threadConnectDevice != null)
                 {
@@ -984,7 +992,14 @@ namespace TALDENOR.UI
             // in DoWork.
             if (_boolHasErrorOccuredDuringConnect)
             {
-                CommonClass.CommonExceptionHandler(_excepCOMForDashboardLoader, DeviceObjectInstanceOnSearchDevices, this);
+                if (_excepCOMForDashboardLoader != null)
+                {
+                    CommonClass.CommonExceptionHandler(_excepCOMForDashboardLoader, DeviceObjectInstanceOnSearchDevices, this);
+                }
+                else
+                {
+                    CommonClass.ShowConnectDeviceException(FONEnumerators.ErrorState.ConnectionFailure, this, true);
+                }
             }
             _boolHasErrorOccuredDuringConnect = false;
         }
@@ -1003,8 +1018,18 @@ namespace TALDENOR.UI
                         DeviceObjectInstanceOnSearchDevices.IsAuthenticated = true;
                         int _result;
                         DeviceClassInstance.ConnectDevice(DeviceObjectInstanceOnSearchDevices, out _result);
-                        DeviceObjectInstanceOnSearchDevices.IsConnected = true;
-                        CommonClass.LoadDashboardControl(DeviceObjectInstanceOnSearchDevices);
+                        // Only a result of 0 opens the dashboard. Another result is reported in
+                        // RunWorkerCompleted as a connection failure.
+                        if (_result == 0)
+                        {
+                            DeviceObjectInstanceOnSearchDevices.IsConnected = true;
+                            CommonClass.LoadDashboardControl(DeviceObjectInstanceOnSearchDevices);
+                        }
+                        else
+                        {
+                            _excepCOMForDashboardLoader = null;
+                            _boolHasErrorOccuredDuringConnect = true;
+                        }
                     }
                 }
                 else
@@ -1258,10 +1283,10 @@ namespace TALDENOR.UI
                 DeviceObjectInstanceOnSearchDevices = _device;
                 // Blocking call, run on _threadConnectDevice so the UI stays responsive.
                 DeviceClassInstance.ConnectDevice(_device, out this._intResultConnect);
-                _device.IsConnected = true;
                 // Only a result of 0 opens the dashboard.
                 if (this._intResultConnect == 0)
                 {
+                    _device.IsConnected = true;
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new ThreadStart(() =>
                     {
 
@@ -1277,6 +1302,22 @@ namespace TALDENOR.UI
                         CommonClass.LoadControlObjParam(_device, FONEnumerators.LoadControl.Dashboard);
                     }));
 
+                }
+                else
+                {
+                    // Another result is reported as a connection failure, and the guards and
+                    // controls are reset as for a COM error below.
+                    _boolRequestToConnect = false;
+                    _boolHasExceptionOccurred = true;
+                    this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
+                    {
+                        CommonClass.ShowConnectDeviceException(FONEnumerators.ErrorState.ConnectionFailure, this, true);
+                        lbxDevices.SelectedIndex = -1;
+                        DeviceObjectInstanceOnSearchDevices = null;
+                        btnCancel.IsEnabled = false;
+                    }));
+                    this._boolIsStopMonitorRequested = true;
+                    this._boolCalledFormUpdateSearchDevices = false;
                 }
             }
             catch (COMException excpCOM)
@@ -1340,8 +1381,8 @@ namespace TALDENOR.UI
             try
             {
                 // Guards against starting a second connect or passkey flow while one is pending.
-                // The flag is cleared on a COM error here, on a COM error in Connect, and in
-                // btnBack_Click.
+                // The flag is cleared on a COM error here, on a COM error or a nonzero result in
+                // Connect, and in btnBack_Click.
                 if (!_boolRequestToConnect)
                 {
                     _boolRequestToConnect = true;
@@ -1455,8 +1496,9 @@ namespace TALDENOR.UI
         /// </summary>
         private void StartDeviceSearch()
         {
-            // Each call adds one subscription to the shared instance; UnloadControls removes it
-            // when the control unloads.
+            // Removed first, so repeated calls leave one subscription on the shared instance;
+            // UnloadControls removes it when the control unloads.
+            DeviceClassInstance.UpdateSearchedDevices -= new DeviceClass.UpdateSearchedDevicesListEventHandler(DeviceClassInstance_UpdateSearchedDevices);
             DeviceClassInstance.UpdateSearchedDevices += new DeviceClass.UpdateSearchedDevicesListEventHandler(DeviceClassInstance_UpdateSearchedDevices);
         }
         /// <summary>
@@ -1482,7 +1524,8 @@ namespace TALDENOR.UI
         /// </summary>
         private void ShowSearchedDevices()
         {
-            // Null means no earlier search results are cached, and the list starts empty.
+            // CommonClass creates the list empty and never sets it to null, so with no cached
+            // results the loop is skipped and the profile timeout below still starts.
             if (CommonClass.LstBluetoothDevices != null)
             {
                 ListBoxItem lbxItemDevice;
