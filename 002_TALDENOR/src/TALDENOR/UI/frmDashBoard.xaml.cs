@@ -544,7 +544,8 @@ namespace TALDENOR.UI
             catch (COMException _exc)
             {
                 CommonClass.CommonExceptionHandler(_exc, _deviceObjectInstanceOnDashboard, this);
-                MobileBrowserControlInstance.Visibility = Visibility.Hidden;
+                if (MobileBrowserControlInstance != null)
+                    MobileBrowserControlInstance.Visibility = Visibility.Hidden;
             }
             catch (Exception _exc)
             {
@@ -1105,8 +1106,10 @@ namespace TALDENOR.UI
                             _tblImageName.Text = _tblImageName.Text.ToString();
                             txtFileRename.Visibility = Visibility.Collapsed;
                             _tblImageName.Visibility = Visibility.Visible;
+                            _boolIsFileRenamed = false;
+                            _boolIsInEditMode = false;
                             txtFileRename.TextChanged -= new TextChangedEventHandler(txtFileRename_TextChanged);
-                            txtFileRename.PreviewKeyDown -= new KeyEventHandler(txtFileRename_PreviewKeyDown);
+                            txtFileRename.KeyUp -= new KeyEventHandler(txtFileRename_KeyUp);
                         }
                         else
                         {
@@ -1117,7 +1120,7 @@ namespace TALDENOR.UI
                             _boolIsFileRenamed = false;
                             _boolIsInEditMode = false;
                             txtFileRename.TextChanged -= new TextChangedEventHandler(txtFileRename_TextChanged);
-                            txtFileRename.PreviewKeyDown -= new KeyEventHandler(txtFileRename_PreviewKeyDown);
+                            txtFileRename.KeyUp -= new KeyEventHandler(txtFileRename_KeyUp);
                         }
                     }
                     else if (txtFileRename != null && _tblImageName != null)
@@ -1125,7 +1128,7 @@ namespace TALDENOR.UI
                         txtFileRename.Visibility = Visibility.Collapsed;
                         _tblImageName.Visibility = Visibility.Visible;
                         txtFileRename.TextChanged -= new TextChangedEventHandler(txtFileRename_TextChanged);
-                        txtFileRename.PreviewKeyDown -= new KeyEventHandler(txtFileRename_PreviewKeyDown);
+                        txtFileRename.KeyUp -= new KeyEventHandler(txtFileRename_KeyUp);
                     }
                 }
                 catch (IOException _ioExc)
@@ -1162,7 +1165,7 @@ namespace TALDENOR.UI
                         txtFileRename.Visibility = Visibility.Collapsed;
                         _tblImageName.Visibility = Visibility.Visible;
                         txtFileRename.TextChanged -= new TextChangedEventHandler(txtFileRename_TextChanged);
-                        txtFileRename.PreviewKeyDown -= new KeyEventHandler(txtFileRename_PreviewKeyDown);
+                        txtFileRename.KeyUp -= new KeyEventHandler(txtFileRename_KeyUp);
                     }
                 }
             }
@@ -1271,6 +1274,8 @@ namespace TALDENOR.UI
                 }
                 if (!disconnectMobile)
                 {
+                    // The recorded names belong to the folder listed before; the new list replaces them.
+                    _lstDeviceFileNames.Clear();
                     if (lstDeviceFile.Count == 0)
                     {
                         spnlNoImagesTextMessageOnMobile.Visibility = Visibility.Visible;
@@ -1606,11 +1611,13 @@ namespace TALDENOR.UI
             }
             catch (IOException _exc)
             {
-                if (_exc.Message.ToLowerInvariant().Contains("it is being used by another process"))
-                {
-                    // Lock file exception for Desktop Folder on machine, when drag drop happens. So show no error
-                    ExceptionLogger.AppendToLog(_exc);                
-                }
+                // Lock file exception for Desktop Folder on machine, when drag drop happens, and
+                // any other IO error are logged without an error message. The bar and drop state
+                // are reset as after a loaded thumbnail.
+                ExceptionLogger.AppendToLog(_exc);
+                _ucProgressBar.Finish();
+                ReleaseTargetRendering();
+                _boolIsDragDropTransferAlreadyInProgress = false;
             }
             catch (Exception _exc)
             {
@@ -1643,7 +1650,10 @@ namespace TALDENOR.UI
         void ReloadPreviewForImages()
         {
             // Only files in the folder now on screen are retried. Other paths stay in the list
-            // until they are found in the shown folder on a later call.
+            // until they are found in the shown folder on a later call. The drive list (empty
+            // path) has no files, so nothing is retried there.
+            if (CommonClass.NavigationPathOfMachine.Length == 0)
+                return;
             DirectoryInfo _diNavigationPath = new DirectoryInfo(CommonClass.NavigationPathOfMachine);
             FileInfo[] _fiFilesAvailable = _diNavigationPath.GetFiles();
 
@@ -2456,7 +2466,7 @@ namespace TALDENOR.UI
                     CommonClass.ResetNavigationPath();
                     InitializeDashboard();
                 }
-                else
+                else if (rdbAutomaticTransfer.IsChecked == true && txtBrowse.Text.Equals(string.Empty))
                 {
                     CommonClass.ShowErrorControl(null, this.FindResource("ERR_SelectFolderForAutomaticSync").ToString(), this, true);
                 }
@@ -2957,8 +2967,8 @@ namespace TALDENOR.UI
                 //Check for updatinng the _settings.SyncPath and _settings.IsAutoSync
                 if (rdbAutomaticTransfer.IsChecked == true && rdbAutomaticTransfer.IsChecked == true)
                 {
-                    // Automatic transfer without a folder is the only case that returns false.
-                    // btnGoNextToDashboard_Click shows the folder error for it.
+                    // Automatic transfer without a folder returns false, as does a failed save.
+                    // btnGoNextToDashboard_Click shows the folder error only for the former.
                     if (txtBrowse.Text.Equals(string.Empty))
                     {
                         return false;
@@ -2989,17 +2999,22 @@ namespace TALDENOR.UI
                         if (_boolFlagToSaveXml)
                             UserClassInstance.RestoreMobileFolderOnMchine(_scustomDevicesFolderPath);
                         else
+                        {
                             CommonClass.ShowErrorControl(null, this.FindResource("ERR_ProfileNameExists").ToString(), this, true);
+                            return false;
+                        }
                     }
                     catch (Exception _exc)
                     {
                         ExceptionLogger.AppendToLog(_exc);                        
+                        return false;
                     }
                 }
             }
             catch (Exception _exc)
             {
                 ExceptionLogger.AppendToLog(_exc);                
+                return false;
             }
             _deviceObjectInstanceOnDashboard.CustomName = _settings.CustomDeviceName;
             _deviceObjectInstanceOnDashboard.IsAutoConnect = _settings.IsAutoConnect;
@@ -3268,6 +3283,8 @@ namespace TALDENOR.UI
             CommonClass.OnReconnectDashboardDevice -= new TALDENOR.CommonClasses.CommonClass.ReconnecDashboardDeviceEventHandler(CommonClass_OnReconnectDashboardDevice);
             CommonClass.OnNotifyFileTransferCanceled -= new TALDENOR.CommonClasses.CommonClass.NotifyFileTransferCanceledEventHandler(CommonClass_OnNotifyFileTransferCanceled);
             CommonClass.onUnloadAutoSynchControl -= new TALDENOR.CommonClasses.CommonClass.UnloadAutoSynchControlEventHandler(CommonClass_onUnloadAutoSynchControl);
+            CommonClass.onNotifyDashboardVisualCueUnload -= new TALDENOR.CommonClasses.CommonClass.NotifyDashboardVisualCueUnloadEventHandler(CommonClass_onNotifyDashboardVisualCueUnload);
+            CommonClass.OnMobilePreloaderVisibilityChange -= new TALDENOR.CommonClasses.CommonClass.MobilePreloaderVisibilityChangeEventhandler(CommonClass_OnMobilePreloaderVisibilityChange);
             btnAutoSynch.Click -= new RoutedEventHandler(btnAutoSynch_Click);
             DeviceClassInstance.NotifyDashboardTransferInProgress -= new DeviceClass.NotifyDashboardTransferInProgressEventHandler(DeviceClassInstance_NotifyDashboardTransferInProgress);
             if (_watcherMachineFolder != null)
@@ -3276,6 +3293,8 @@ namespace TALDENOR.UI
                 _watcherMachineFolder.Created -= new FileSystemEventHandler(_watcherMachineFolder_Created);
                 _watcherMachineFolder.Changed -= new FileSystemEventHandler(_watcherMachineFolder_Changed);
                 _watcherMachineFolder.Renamed -= new RenamedEventHandler(_watcherMachineFolder_Renamed);
+                // InitializeDashboard creates a new watcher on the next load.
+                _watcherMachineFolder.Dispose();
             }
             DeviceClassInstance.NotifyDashboardHidePreloader -= new DeviceClass.NotifyDashboardHidePreloaderEventHandler(DeviceClassInstance_NotifyDashboardHidePreloader);
         }
