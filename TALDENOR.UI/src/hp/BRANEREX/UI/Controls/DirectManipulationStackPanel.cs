@@ -26,15 +26,15 @@ namespace hp.BRANEREX.UI.Controls
 
         // Using a DependencyProperty as the backing store for Orientation.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty OrientationProperty =
-            DependencyProperty.Register("Orientation", typeof(Orientation), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((Orientation)(Orientation.Vertical), FrameworkPropertyMetadataOptions.AffectsArrange));
+            DependencyProperty.Register("Orientation", typeof(Orientation), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(Orientation.Vertical, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         // Using a DependencyProperty as the backing store for Inertia.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty InertiaProperty =
-            DependencyProperty.Register("Inertia", typeof(double), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((double).2, FrameworkPropertyMetadataOptions.AffectsArrange));
+            DependencyProperty.Register("Inertia", typeof(double), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(.2, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         // Using a DependencyProperty as the backing store for StretchContent.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty StretchContentProperty =
-            DependencyProperty.Register("StretchContent", typeof(bool), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((bool)(false), FrameworkPropertyMetadataOptions.AffectsArrange));
+            DependencyProperty.Register("StretchContent", typeof(bool), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         // Using a DependencyProperty as the backing store for MovementThreshold.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty MovementThresholdProperty =
@@ -42,11 +42,11 @@ namespace hp.BRANEREX.UI.Controls
         
         // Using a DependencyProperty as the backing store for DragContentWhenFullyVisible.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty DragContentWhenFullyVisibleProperty =
-            DependencyProperty.Register("DragContentWhenFullyVisible", typeof(bool), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((bool)(false), FrameworkPropertyMetadataOptions.AffectsArrange));
+            DependencyProperty.Register("DragContentWhenFullyVisible", typeof(bool), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         // Using a DependencyProperty as the backing store for SelectedIndex.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty SelectedIndexProperty =
-            DependencyProperty.Register("SelectedIndex", typeof(int), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((int)(-1), new PropertyChangedCallback(OnSelectedIndexChanged)));
+            DependencyProperty.Register("SelectedIndex", typeof(int), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(-1, new PropertyChangedCallback(OnSelectedIndexChanged)));
         
         // Using a DependencyProperty as the backing store for ShowingListBegin.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty ShowingListBeginProperty =
@@ -58,7 +58,7 @@ namespace hp.BRANEREX.UI.Controls
         
         // Using a DependencyProperty as the backing store for EdgeItemFadeNumber.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty EdgeItemFadeNumberProperty =
-            DependencyProperty.Register("EdgeItemFadeNumber", typeof(double), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata((double).1, FrameworkPropertyMetadataOptions.AffectsArrange));
+            DependencyProperty.Register("EdgeItemFadeNumber", typeof(double), typeof(DirectManipulationStackPanel), new FrameworkPropertyMetadata(.1, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         // Using a DependencyProperty as the backing store for DebugInfo.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty DebugInfoProperty =
@@ -123,7 +123,7 @@ namespace hp.BRANEREX.UI.Controls
                 if (!_isDragging)
                 {
                     _isDragging = true;
-                    _startPosition = _lastPosition = Mouse.GetPosition((IInputElement)this);
+                    _startPosition = _lastPosition = Mouse.GetPosition(this);
                     _moved = false;
 
                     // CompositionTarget.Rendering fires once per frame. The flag stops the handler
@@ -154,7 +154,7 @@ namespace hp.BRANEREX.UI.Controls
                     case Orientation.Horizontal:
                         // No pointer movement in the last frame means no throw: the content stays
                         // where the finger left it. Nor is there one without item extent to snap to.
-                        if(_lastPosition.X != Mouse.GetPosition((IInputElement)this).X && _totalItemExtent > 0)
+                        if(_lastPosition.X != Mouse.GetPosition(this).X && _totalItemExtent > 0)
                         {
                             double itemWidth = _totalItemExtent / (InternalChildren.Count);
                             // The throw is the last per-frame pointer delta times 10, snapped to
@@ -163,7 +163,7 @@ namespace hp.BRANEREX.UI.Controls
                             // gives -130 - 40 = -170, which rounds to -2 items, so -200. The
                             // result is then clamped to the range from DesiredSize.Width -
                             // _totalItemExtent up to 0.
-                            double checkX = itemWidth * Math.Round((LocationOffset - (_lastPosition.X - Mouse.GetPosition((IInputElement)this).X) * 10) / itemWidth);
+                            double checkX = itemWidth * Math.Round((LocationOffset - (_lastPosition.X - Mouse.GetPosition(this).X) * 10) / itemWidth);
                             if (checkX > 0)
                             {
                                 TargetOffset = 0;
@@ -183,13 +183,13 @@ namespace hp.BRANEREX.UI.Controls
                         }
                         break;
                     case Orientation.Vertical:
-                         if(_lastPosition.Y != Mouse.GetPosition((IInputElement)this).Y && _totalItemExtent > 0)
+                         if(_lastPosition.Y != Mouse.GetPosition(this).Y && _totalItemExtent > 0)
                          {
                             double itemWidth = _totalItemExtent / (InternalChildren.Count);
                             // Same throw-and-snap as the horizontal case, measured along Y. Item
                             // size is the average, so snapping lines up with item edges only when
                             // the items are the same size.
-                            double checkY = itemWidth * Math.Round((LocationOffset - (_lastPosition.Y - Mouse.GetPosition((IInputElement)this).Y) * 10) / itemWidth);
+                            double checkY = itemWidth * Math.Round((LocationOffset - (_lastPosition.Y - Mouse.GetPosition(this).Y) * 10) / itemWidth);
                             if (checkY  > 0)
                             {
                                 TargetOffset = 0;
@@ -222,7 +222,7 @@ namespace hp.BRANEREX.UI.Controls
                 // taken only after that, so a tap still reaches the child under it.
                 if (!_moved)
                 {
-                    Vector v = _startPosition - Mouse.GetPosition((IInputElement)this);
+                    Vector v = _startPosition - Mouse.GetPosition(this);
 
                     if (Math.Abs(v.X) > MovementThreshold || Math.Abs(v.Y) > MovementThreshold)
                     {
@@ -235,7 +235,7 @@ namespace hp.BRANEREX.UI.Controls
                     switch (Orientation)
                     {
                         case Orientation.Horizontal:
-                            position = Mouse.GetPosition((IInputElement)this).X;
+                            position = Mouse.GetPosition(this).X;
                             _speed = _lastPosition.X - position;
                             // Rubber band: moving further past the start (offset above 0) or past
                             // the end follows the pointer at a tenth of its speed. Example: _speed
@@ -247,7 +247,7 @@ namespace hp.BRANEREX.UI.Controls
                                 LocationOffset -= _speed;
                             break;
                         case Orientation.Vertical:
-                            position = Mouse.GetPosition((IInputElement)this).Y;
+                            position = Mouse.GetPosition(this).Y;
                             _speed = _lastPosition.Y - position;
                             if ((LocationOffset - _speed > 0 && _speed < 0) 
                                 || (LocationOffset - _speed < DesiredSize.Height - _totalItemExtent && _speed > 0))
@@ -259,13 +259,13 @@ namespace hp.BRANEREX.UI.Controls
 
                     if (!IsMouseCaptured)
                     {
-                        Mouse.Capture((IInputElement)this);
+                        Mouse.Capture(this);
                     }
                 }
 
                 // Updated every frame, so _speed is a per-frame delta and the release handler sees
                 // only the last frame's movement.
-                _lastPosition = Mouse.GetPosition((IInputElement)this);
+                _lastPosition = Mouse.GetPosition(this);
             }
             else
             {

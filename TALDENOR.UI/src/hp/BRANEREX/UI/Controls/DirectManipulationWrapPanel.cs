@@ -29,7 +29,7 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty LocationOffsetProperty =
             DependencyProperty.Register("LocationOffset", typeof(double),
-            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata((double)0.0,
+            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata(0.0,
             FrameworkPropertyMetadataOptions.AffectsArrange));
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty TargetOffsetProperty =
             DependencyProperty.Register("TargetOffset", typeof(double),
-            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata((double)0.0));
+            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata(0.0));
 
         public static readonly DependencyProperty OrientationProperty =
             DependencyProperty.Register("Orientation", typeof(Orientation), typeof(DirectManipulationWrapPanel),
@@ -57,7 +57,7 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty MovementThresholdProperty =
             DependencyProperty.Register("MovementThreshold", typeof(double),
-            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata((double)2.0));
+            typeof(DirectManipulationWrapPanel), new FrameworkPropertyMetadata(2.0));
 
         /// <summary>
         /// When true, a drag can start even if all cells fit on the scroll axis.
@@ -72,11 +72,11 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty SelectedIndexProperty =
             DependencyProperty.Register("SelectedIndex", typeof(int), typeof(DirectManipulationWrapPanel),
-            new FrameworkPropertyMetadata((int)-1, new PropertyChangedCallback(OnSelectedIndexChanged)));
+            new FrameworkPropertyMetadata(-1, new PropertyChangedCallback(OnSelectedIndexChanged)));
 
         public static readonly DependencyProperty ShowingListBeginProperty =
             DependencyProperty.Register("ShowingListBegin", typeof(double), typeof(DirectManipulationWrapPanel),
-            new FrameworkPropertyMetadata((double)0.0, FrameworkPropertyMetadataOptions.AffectsArrange));
+            new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         /// <summary>
         /// Reaches 1 once the far end is EdgeItemFadeNumber cells or more out of view, and is 0
@@ -84,7 +84,7 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty ShowingListEndProperty =
             DependencyProperty.Register("ShowingListEnd", typeof(double), typeof(DirectManipulationWrapPanel),
-            new FrameworkPropertyMetadata((double)0.0, FrameworkPropertyMetadataOptions.AffectsArrange));
+            new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         /// <summary>
         /// Number of cells over which the edge values in CheckEdgeBoundaries ramp from 0 to their
@@ -92,7 +92,7 @@ namespace hp.BRANEREX.UI.Controls
         /// </summary>
         public static readonly DependencyProperty EdgeItemFadeNumberProperty =
             DependencyProperty.Register("EdgeItemFadeNumber", typeof(int), typeof(DirectManipulationWrapPanel),
-            new FrameworkPropertyMetadata((int)2, FrameworkPropertyMetadataOptions.AffectsArrange));
+            new FrameworkPropertyMetadata(2, FrameworkPropertyMetadataOptions.AffectsArrange));
 
         /// <summary>
         /// Largest desired child size seen in measure. Every cell uses it, and the code only ever
@@ -659,14 +659,14 @@ namespace hp.BRANEREX.UI.Controls
                         ShowingListBegin = 0;
                     else
                         ShowingListBegin = Math.Min(1,
-                            Math.Abs(LocationOffset) / ((double)EdgeItemFadeNumber * _h));
+                            Math.Abs(LocationOffset) / (EdgeItemFadeNumber * _h));
 
                     if (LocationOffset <= this.ActualHeight - _numRows * _h)
                         ShowingListEnd = 0;
                     else
                         ShowingListEnd = Math.Min(1,
                             ((LocationOffset - (this.ActualHeight - _numRows * _h)) /
-                            ((double)EdgeItemFadeNumber * _h)));
+                            (EdgeItemFadeNumber * _h)));
                     break;
 
                 case Orientation.Vertical:
@@ -679,14 +679,14 @@ namespace hp.BRANEREX.UI.Controls
                         ShowingListBegin = 0;
                     else
                         ShowingListBegin = Math.Min(1,
-                            Math.Abs(LocationOffset) / ((double)EdgeItemFadeNumber * _w));
+                            Math.Abs(LocationOffset) / (EdgeItemFadeNumber * _w));
 
                     if (LocationOffset <= this.ActualWidth - _numColumns * _w)
                         ShowingListEnd = 0;
                     else
                         ShowingListEnd = Math.Min(1,
                             ((LocationOffset - (this.ActualWidth - _numColumns * _w)) /
-                            ((double)EdgeItemFadeNumber * _w)));
+                            (EdgeItemFadeNumber * _w)));
                     break;
 
                 default: break;
