@@ -386,8 +386,7 @@ namespace hp.BRANEREX.UI.Controls
                             _totalItemExtent += child.DesiredSize.Width;
                             if ((childLocation.X + child.DesiredSize.Width) > 0 && childLocation.X < availableSize.Width)
                             {
-                                Size s2 = child.DesiredSize;
-                                if (s2.Height > _dimensionExtent)
+                                if (child.DesiredSize.Height > _dimensionExtent)
                                 {
                                     _dimensionExtent = child.DesiredSize.Height;
                                 }
@@ -397,8 +396,7 @@ namespace hp.BRANEREX.UI.Controls
                             _totalItemExtent += child.DesiredSize.Height;                          
                             if ((childLocation.Y + child.DesiredSize.Height) > 0 && childLocation.Y < availableSize.Height)
                             {
-                                Size s2 = child.DesiredSize;
-                                if (s2.Width > _dimensionExtent)
+                                if (child.DesiredSize.Width > _dimensionExtent)
                                 {
                                     _dimensionExtent = child.DesiredSize.Width;
                                 }
@@ -412,22 +410,16 @@ namespace hp.BRANEREX.UI.Controls
                     {
                         case Orientation.Horizontal:
                             _totalItemExtent += child.DesiredSize.Width;
+                            if (child.DesiredSize.Height > _dimensionExtent)
                             {
-                                Size s = child.DesiredSize;
-                                if (s.Height > _dimensionExtent)
-                                {
-                                    _dimensionExtent = child.DesiredSize.Height;
-                                }
-                             }
+                                _dimensionExtent = child.DesiredSize.Height;
+                            }
                             break;
                         case Orientation.Vertical:
                             _totalItemExtent += child.DesiredSize.Height;
+                            if (child.DesiredSize.Width > _dimensionExtent)
                             {
-                                Size s2 = child.DesiredSize;
-                                if (s2.Width > _dimensionExtent)
-                                {
-                                    _dimensionExtent = child.DesiredSize.Width;
-                                }
+                                _dimensionExtent = child.DesiredSize.Width;
                             }
                             break;
                     }
