@@ -185,11 +185,11 @@ namespace hp.BRANEREX.UI.Controls
                     case Orientation.Vertical:
                          if(_lastPosition.Y != Mouse.GetPosition(this).Y && _totalItemExtent > 0)
                          {
-                            double itemWidth = _totalItemExtent / (InternalChildren.Count);
+                            double itemHeight = _totalItemExtent / (InternalChildren.Count);
                             // Same throw-and-snap as the horizontal case, measured along Y. Item
                             // size is the average, so snapping lines up with item edges only when
                             // the items are the same size.
-                            double checkY = itemWidth * Math.Round((LocationOffset - (_lastPosition.Y - Mouse.GetPosition(this).Y) * 10) / itemWidth);
+                            double checkY = itemHeight * Math.Round((LocationOffset - (_lastPosition.Y - Mouse.GetPosition(this).Y) * 10) / itemHeight);
                             if (checkY  > 0)
                             {
                                 TargetOffset = 0;
@@ -435,26 +435,26 @@ namespace hp.BRANEREX.UI.Controls
                     {
                         _dimensionExtent = availableSize.Height;
                     }
-                    Size s = new Size(_totalItemExtent, _dimensionExtent);
-                    if (_oldSize != s)
+                    Size horizontalSize = new Size(_totalItemExtent, _dimensionExtent);
+                    if (_oldSize != horizontalSize)
                     {
-                        _oldSize = s;
+                        _oldSize = horizontalSize;
                         _childLocationInvalidated = true;
                     }
-                    return s;
+                    return horizontalSize;
 
                 case Orientation.Vertical:
                      if(StretchContent && !Double.IsInfinity(availableSize.Width))
                      {
                         _dimensionExtent = availableSize.Width;
                      }
-                    Size s1 = new Size(_dimensionExtent, _totalItemExtent);
-                    if (_oldSize != s1)
+                    Size verticalSize = new Size(_dimensionExtent, _totalItemExtent);
+                    if (_oldSize != verticalSize)
                     {
-                        _oldSize = s1;
+                        _oldSize = verticalSize;
                         _childLocationInvalidated = true;
                     }
-                    return s1;
+                    return verticalSize;
             }
             return default(Size);
         }
@@ -483,13 +483,13 @@ namespace hp.BRANEREX.UI.Controls
                         }
                         break;
                     case Orientation.Vertical:
-                        for (int i2 = 0; i2 < InternalChildren.Count; i2++)
+                        for (int i = 0; i < InternalChildren.Count; i++)
                         {
-                            UIElement child2 = InternalChildren[i2];
-                            if (child2 != null)
+                            UIElement child = InternalChildren[i];
+                            if (child != null)
                             {
-                                child2.SetValue(ChildLocationProperty, new Point(0, start));
-                                start += child2.DesiredSize.Height;
+                                child.SetValue(ChildLocationProperty, new Point(0, start));
+                                start += child.DesiredSize.Height;
                             }
                         }
                         break;
