@@ -202,7 +202,7 @@ namespace TALDENOR.UI
                 // BoolMobileProfileExist runs first and sets IsProfiledDevice when it finds a
                 // match. A device with a saved profile goes straight to the dashboard; otherwise
                 // the setup pages are shown first.
-                if (BoolMobileProfileExist() && (_deviceObjectInstanceOnDashboard as DeviceObject).IsProfiledDevice)
+                if (BoolMobileProfileExist() && _deviceObjectInstanceOnDashboard.IsProfiledDevice)
                 {
                     InitializeDashboard();                                  // Initialize the dashboard
                 }
@@ -1235,7 +1235,7 @@ namespace TALDENOR.UI
                     CommonClass.ShowPreloader(Visibility.Visible);
 
                     CommonClass.ResetNavigationPath();
-                    DeviceClassInstance.DisconnectDevice((_deviceObjectInstanceOnDashboard).IsAutoConnect);
+                    DeviceClassInstance.DisconnectDevice(_deviceObjectInstanceOnDashboard.IsAutoConnect);
                     CommonClass.ResetVariables();
             }
             catch (COMException _exc)
@@ -1304,7 +1304,7 @@ namespace TALDENOR.UI
                             // Phone thumbnails are looked up under My Pictures\<address in
                             // upper-case hex>\Photos\. Example: address 0x1A2B gives
                             // "...\Pictures\1A2B\Photos\".
-                            string _strImagesThumsDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures), (_deviceObjectInstanceOnDashboard as DeviceObject).Address.ToString("X") + @"\Photos\");
+                            string _strImagesThumsDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures), _deviceObjectInstanceOnDashboard.Address.ToString("X") + @"\Photos\");
                             if (System.IO.Directory.Exists(_strImagesThumsDirectory))
                             {
                                 thumbnailLocationExists = true;
@@ -2547,8 +2547,8 @@ namespace TALDENOR.UI
             double top = Math.Abs(currentLocation.Y - _ptMouseOffsetWRTMainContainerOnMouseDown.Y);
             double left = Math.Abs(currentLocation.X - _ptMouseOffsetWRTMainContainerOnMouseDown.X);
 
-            double dragHorizontalDistance = Convert.ToDouble(SystemParameters.MinimumHorizontalDragDistance) + horizontalOffset;
-            double dragVerticalDistance = Convert.ToDouble(SystemParameters.MinimumVerticalDragDistance) + verticalOffset;
+            double dragHorizontalDistance = SystemParameters.MinimumHorizontalDragDistance + horizontalOffset;
+            double dragVerticalDistance = SystemParameters.MinimumVerticalDragDistance + verticalOffset;
 
             if (left > dragHorizontalDistance || top > dragVerticalDistance)
             {
