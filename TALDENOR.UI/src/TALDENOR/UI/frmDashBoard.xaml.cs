@@ -759,7 +759,7 @@ namespace TALDENOR.UI
                             MultiValueListboxItem _lbxItem = new MultiValueListboxItem();
                             // "C:\" is shown as "C:". lbxMachineImages_MouseDoubleClick adds the
                             // separator back when the drive is opened.
-                            _lbxItem.Content = (_strLogicalDrives[intCount].ToString()).Replace("" + Path.DirectorySeparatorChar, string.Empty);
+                            _lbxItem.Content = _strLogicalDrives[intCount].Replace("" + Path.DirectorySeparatorChar, string.Empty);
                             try
                             {
                                 _lbxItem.Tag = CommonClass.GetImageSource(CommonClass.DriveIconForMachine);
@@ -1545,9 +1545,9 @@ namespace TALDENOR.UI
 
                             // The status line names the destination only when a drop onto the
                             // machine has set _strfileDestinationDroppedOnMachineFolder.
-                            if (_strfileDestinationDroppedOnMachineFolder.ToString() != string.Empty)
+                            if (_strfileDestinationDroppedOnMachineFolder != string.Empty)
                             {
-                                tblImageStatus.Text = fileName.ToString() + " " + this.FindResource("DB_TransferredTo").ToString() + " " + _strfileDestinationDroppedOnMachineFolder.ToString(); ;
+                                tblImageStatus.Text = fileName.ToString() + " " + this.FindResource("DB_TransferredTo").ToString() + " " + _strfileDestinationDroppedOnMachineFolder;
                             }
                             if (lbxMachineImages.Items.Count > 0)
                             {
@@ -1867,7 +1867,7 @@ namespace TALDENOR.UI
                         else
                         {
                             _boolIsFileOrFolder = false;
-                            txtFileRename.Text = _tblImageName.Text.Substring(0, _tblImageName.Text.LastIndexOf('.')).ToString();
+                            txtFileRename.Text = _tblImageName.Text.Substring(0, _tblImageName.Text.LastIndexOf('.'));
                             txtFileRename.Tag = _tblImageName.Text.Substring(_tblImageName.Text.LastIndexOf('.'));
 
                             BitmapImage _bitMapImage = (_mvlbxItemTemp.Tag as BitmapImage);
@@ -1974,10 +1974,10 @@ namespace TALDENOR.UI
                     // Files keep the extension stored in Tag, so only the base name is edited.
                     // Example: "beach.jpg" edited to "sea" gives NavigationPathOfMachine +
                     // "\sea.jpg". Folders take the typed text as the whole name.
-                    _strNewFileName = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _txtTextbox.Text.ToString() + _txtTextbox.Tag.ToString();
+                    _strNewFileName = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _txtTextbox.Text + _txtTextbox.Tag.ToString();
                 }
                 else
-                    _strNewFileName = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _txtTextbox.Text.ToString();
+                    _strNewFileName = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _txtTextbox.Text;
             }
         }
         /// <summary>
@@ -2388,7 +2388,7 @@ namespace TALDENOR.UI
             // "C:\A".
             while (!Directory.Exists(dirPath))
             {
-                dirPath = Directory.GetParent(dirPath).FullName.ToString();
+                dirPath = Directory.GetParent(dirPath).FullName;
             }
             return dirPath;
         }
