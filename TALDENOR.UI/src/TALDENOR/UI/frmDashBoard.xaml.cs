@@ -2950,7 +2950,6 @@ namespace TALDENOR.UI
             bool _boolFlagToSaveXml = false;
             try
             {
-                string _strCustomName = _deviceObjectInstanceOnDashboard.CustomName;
                 _settings.CustomDeviceName = txtPhoneName.Text;
                 _settings.DeviceName = _deviceObjectInstanceOnDashboard.Name;
                 _settings.DeviceAddress = _deviceObjectInstanceOnDashboard.Address;
