@@ -947,10 +947,10 @@ namespace TALDENOR.UI
             {
                 // Digits from the top row or the keypad pass only without modifiers, so Shift+1
                 // and similar keys are blocked.
-                bool bAlphaKeyOverride = ((e.Key >= System.Windows.Input.Key.NumPad0) && (e.Key <= System.Windows.Input.Key.NumPad9)) || (e.Key == System.Windows.Input.Key.Decimal);
+                bool bNumPadKeyOverride = ((e.Key >= System.Windows.Input.Key.NumPad0) && (e.Key <= System.Windows.Input.Key.NumPad9)) || (e.Key == System.Windows.Input.Key.Decimal);
                 bool bNumericKeyOverride = (e.Key >= System.Windows.Input.Key.D0) && (e.Key <= System.Windows.Input.Key.D9);
                 bool bEnglishAlphabetOverride = (e.Key >= System.Windows.Input.Key.A) && (e.Key <= System.Windows.Input.Key.Z);
-                if ((bNumericKeyOverride) || (bAlphaKeyOverride))
+                if ((bNumericKeyOverride) || (bNumPadKeyOverride))
                 {
                     if (System.Windows.Input.Keyboard.Modifiers != System.Windows.Input.ModifierKeys.None)
                     {
@@ -968,7 +968,7 @@ namespace TALDENOR.UI
                 || (e.Key == System.Windows.Input.Key.Left) || (e.Key == System.Windows.Input.Key.Right) || (e.Key == System.Windows.Input.Key.Up) || (e.Key == System.Windows.Input.Key.Tab)
                 || (e.Key == System.Windows.Input.Key.Next) || (e.Key == System.Windows.Input.Key.Prior) || (e.Key == System.Windows.Input.Key.Return) || (e.Key == System.Windows.Input.Key.Return)
                 || (e.Key == System.Windows.Input.Key.Escape) || (e.Key == System.Windows.Input.Key.Home)) || (e.Key == System.Windows.Input.Key.End);
-                e.Handled = !(bOtherAllowedkeys || bNumericKeyOverride || bAlphaKeyOverride || bEnglishAlphabetOverride);
+                e.Handled = !(bOtherAllowedkeys || bNumericKeyOverride || bNumPadKeyOverride || bEnglishAlphabetOverride);
             }
             catch (Exception _exc)
             {
@@ -1426,7 +1426,7 @@ namespace TALDENOR.UI
         {
             // Send is the highest dispatcher priority, so the preloader changes ahead of other
             // queued UI work. BeginInvoke lets the event come from any thread.
-            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new SendOrPostCallback((_object) =>
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new SendOrPostCallback((_objState) =>
             {
                 uc_PreLoaderMobile.SetValue(UIElement.VisibilityProperty, visibility);
 
@@ -1899,7 +1899,7 @@ namespace TALDENOR.UI
                 }
                 if (_objUIElementUnderMouseOnDragStart != null)
                 {
-                    MultiValueListboxItem item = _objUIElementUnderMouseOnDragStart as MultiValueListboxItem;
+                    MultiValueListboxItem _mvlbxItem = _objUIElementUnderMouseOnDragStart as MultiValueListboxItem;
 
                     if (e.OriginalSource.GetType().FullName == "System.Windows.Controls.Image")
                     {
@@ -1909,15 +1909,15 @@ namespace TALDENOR.UI
                         // only if no drag began.
                         if (_imgZoomImage.Tag != null && _imgZoomImage.Tag.ToString().Equals("Enlarge"))
                         {
-                            _mvlbxItemPhotoToBeEnlarged = item;
+                            _mvlbxItemPhotoToBeEnlarged = _mvlbxItem;
                         }
                     }
 
-                    if (item.Tag != null)
+                    if (_mvlbxItem.Tag != null)
                     {
-                        if (item.FileType.Equals(FONEnumerators.FileType.Image))
+                        if (_mvlbxItem.FileType.Equals(FONEnumerators.FileType.Image))
                         {
-                            BitmapImage _bitMapImage = (item.Tag as BitmapImage);
+                            BitmapImage _bitMapImage = (_mvlbxItem.Tag as BitmapImage);
                             // If an image's file has vanished since the list was built, an error
                             // is shown and the list is reloaded.
                             if (File.Exists(_bitMapImage.UriSource.LocalPath))
@@ -2248,10 +2248,10 @@ namespace TALDENOR.UI
                 if (_boolIsDraggring && _boolIsMouseDownOnMachineImages)
                 {
                     _boolIsDraggring = false;
-                    MultiValueListboxItem _data = e.Data.GetData(typeof(MultiValueListboxItem)) as MultiValueListboxItem;
-                    if (_data != null)
+                    MultiValueListboxItem _mvlbxDroppedItem = e.Data.GetData(typeof(MultiValueListboxItem)) as MultiValueListboxItem;
+                    if (_mvlbxDroppedItem != null)
                     {
-                        _strfileDroppedOnDeviceFolder = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _data.Content;
+                        _strfileDroppedOnDeviceFolder = CommonClass.NavigationPathOfMachine + System.IO.Path.DirectorySeparatorChar + _mvlbxDroppedItem.Content;
                         _strfileNameDroppedOnDeviceFolder = GetFileNameForDevice(Path.GetFileName(_strfileDroppedOnDeviceFolder));
 
                         if (Directory.Exists(CommonClass.NavigationPathOfMachine))
@@ -2322,8 +2322,8 @@ namespace TALDENOR.UI
                     // the progress handler both read it.
                     _boolIsDragDropTransferAlreadyInProgress = true;
                     _boolIsDraggring = false;
-                    MultiValueListboxItem _data = e.Data.GetData(typeof(MultiValueListboxItem)) as MultiValueListboxItem;
-                    _strfileDroppedOnMachineFolder = _data.ImageName.ToString();
+                    MultiValueListboxItem _mvlbxDroppedItem = e.Data.GetData(typeof(MultiValueListboxItem)) as MultiValueListboxItem;
+                    _strfileDroppedOnMachineFolder = _mvlbxDroppedItem.ImageName.ToString();
 
                     // The name comes from the device; only its last component is used on the machine
                     string _strLocalFileName = Path.GetFileName(_strfileDroppedOnMachineFolder);
@@ -3121,10 +3121,10 @@ namespace TALDENOR.UI
 
                 // The folder is created only when neither a folder nor a file has that name. Image
                 // files already in it are passed along with the fetch request.
-                DirectoryInfo _tempThumbnailPath = new DirectoryInfo(_thumbNailTargetDir);
-                FileInfo[] _strFileExists = _tempThumbnailPath.GetFiles();
+                DirectoryInfo _diThumbnailPath = new DirectoryInfo(_thumbNailTargetDir);
+                FileInfo[] _fiThumbnailFiles = _diThumbnailPath.GetFiles();
                 List<string> _strFilesAvailableInThumbPath = new List<string>();
-                foreach (FileInfo item in _strFileExists)
+                foreach (FileInfo item in _fiThumbnailFiles)
                 {
                     if (CommonClass.IsImageFileName(item.FullName))
                         _strFilesAvailableInThumbPath.Add(item.FullName);
