@@ -514,8 +514,8 @@ namespace TALDENOR.UI
                         {
                             if (!_boolRemoveFromList)
                             {
-                                int i = lbxDevices.Items.Count;
-                                for (int j = 0; j < i; j++)
+                                int intItemCount = lbxDevices.Items.Count;
+                                for (int j = 0; j < intItemCount; j++)
                                 {
                                     // Remove matches with DeviceObject.Equals, while Add below
                                     // deduplicates by Address only.
@@ -526,7 +526,7 @@ namespace TALDENOR.UI
                                         // Decrementing both j and the count re-examines that
                                         // slot. With 3 items and a match at 0, the loop then
                                         // checks the old item 1 at index 0 with a count of 2.
-                                        i--;
+                                        intItemCount--;
                                         j--;
                                     }
                                 }
@@ -659,10 +659,10 @@ namespace TALDENOR.UI
                 grdDevices.Visibility = Visibility.Visible;
                 // Despite the name, this slides the list down by 30 between 0.3 s and 0.6 s.
                 // StopSearch's FadeIn_YTransform returns it to 0.
-                Storyboard sbFadeIn1 = (Storyboard)this.FindResource("FadeOut_YTransformDelayed");
-                if (sbFadeIn1 != null)
+                Storyboard sbFadeOutYTransformDelayed = (Storyboard)this.FindResource("FadeOut_YTransformDelayed");
+                if (sbFadeOutYTransformDelayed != null)
                 {
-                    sbFadeIn1.Begin(grdDevices, true);
+                    sbFadeOutYTransformDelayed.Begin(grdDevices, true);
                 }
 
             }
@@ -696,10 +696,10 @@ namespace TALDENOR.UI
                 {
                     grdDevices.Visibility = Visibility.Visible;
                 }
-                Storyboard sbFadeIn1 = (Storyboard)this.FindResource("FadeOut_YTransformDelayed");
-                if (sbFadeIn1 != null)
+                Storyboard sbFadeOutYTransformDelayed = (Storyboard)this.FindResource("FadeOut_YTransformDelayed");
+                if (sbFadeOutYTransformDelayed != null)
                 {
-                    sbFadeIn1.Begin(grdDevices, true);
+                    sbFadeOutYTransformDelayed.Begin(grdDevices, true);
                 }
                 if (DeviceObjectInstanceOnSearchDevices != null)
                 {
@@ -1112,17 +1112,17 @@ namespace TALDENOR.UI
         /// </summary>
         void ShowAnimation()
         {
-            Storyboard sbAnimation = (Storyboard)this.FindResource("PasskeyBluetoothAnimationIcon1");
-            Storyboard sbAnimation1 = (Storyboard)this.FindResource("PasskeyBluetoothAnimationIcon2");
+            Storyboard sbAnimationIcon1 = (Storyboard)this.FindResource("PasskeyBluetoothAnimationIcon1");
+            Storyboard sbAnimationIcon2 = (Storyboard)this.FindResource("PasskeyBluetoothAnimationIcon2");
             imgEnterPasskey.Visibility = Visibility.Collapsed;
             grdBluetoothAnimation.Visibility = Visibility.Visible;
-            if (sbAnimation != null)
+            if (sbAnimationIcon1 != null)
             {
-                sbAnimation.Begin(imgBluetootIcon1, true);
+                sbAnimationIcon1.Begin(imgBluetootIcon1, true);
             }
-            if (sbAnimation1 != null)
+            if (sbAnimationIcon2 != null)
             {
-                sbAnimation1.Begin(imgBluetoothIcon2, true);
+                sbAnimationIcon2.Begin(imgBluetoothIcon2, true);
             }
         }
         /// <summary>
@@ -1196,16 +1196,16 @@ namespace TALDENOR.UI
         void txtPassKey_KeyDown(object sender, KeyEventArgs e)
         {
 
-            bool bigKeyboard1 = (e.Key >= Key.D0 && e.Key <= Key.D9);
-            bool numpad1 = (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9);
+            bool boolIsNormalNumKey = (e.Key >= Key.D0 && e.Key <= Key.D9);
+            bool boolIsNumberPadKey = (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9);
             // Digits with any modifier are blocked; Shift+7, for example, would type a symbol.
-            if ((bigKeyboard1 || numpad1) && Keyboard.Modifiers != 0)
+            if ((boolIsNormalNumKey || boolIsNumberPadKey) && Keyboard.Modifiers != 0)
             {
                 e.Handled = true;
                 return;
             }
             // Allows editing and navigation keys, plus Ctrl or Alt combinations other than Shift.
-            bool bigKeyboard = (Keyboard.Modifiers != 0 && Keyboard.Modifiers != ModifierKeys.Shift) ||
+            bool boolIsControlKey = (Keyboard.Modifiers != 0 && Keyboard.Modifiers != ModifierKeys.Shift) ||
                         e.Key == Key.Back
                         || e.Key == Key.Delete || e.Key == Key.Insert || e.Key == Key.Down || e.Key == Key.Left ||
                         e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Tab || e.Key == Key.Next || e.Key == Key.Prior ||
@@ -1213,7 +1213,7 @@ namespace TALDENOR.UI
 
             // Only plain digits and the keys above get through. "7" passes and "A" is blocked;
             // MaxLength caps the key at 16 characters.
-            e.Handled = !bigKeyboard && !numpad1 && !bigKeyboard1;
+            e.Handled = !boolIsControlKey && !boolIsNumberPadKey && !boolIsNormalNumKey;
         }
 
         #endregion        
@@ -1272,14 +1272,14 @@ namespace TALDENOR.UI
             _boolRemoveFromList = true;
         }
 
-        private void Connect(object obj)
+        private void Connect(object objDevice)
         {
             bool _boolHasExceptionOccurred = false;
             try
             {
                 // The thread argument must be a DeviceObject; any other value makes _device null
                 // and the connect call fails.
-                DeviceObject _device = obj as DeviceObject;
+                DeviceObject _device = objDevice as DeviceObject;
                 DeviceObjectInstanceOnSearchDevices = _device;
                 // Blocking call, run on _threadConnectDevice so the UI stays responsive.
                 DeviceClassInstance.ConnectDevice(_device, out this._intResultConnect);
