@@ -1199,13 +1199,13 @@ namespace TALDENOR.UI
             bool boolIsNormalNumKey = (e.Key >= Key.D0 && e.Key <= Key.D9);
             bool boolIsNumberPadKey = (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9);
             // Digits with any modifier are blocked; Shift+7, for example, would type a symbol.
-            if ((boolIsNormalNumKey || boolIsNumberPadKey) && Keyboard.Modifiers != 0)
+            if ((boolIsNormalNumKey || boolIsNumberPadKey) && Keyboard.Modifiers != ModifierKeys.None)
             {
                 e.Handled = true;
                 return;
             }
             // Allows editing and navigation keys, plus Ctrl or Alt combinations other than Shift.
-            bool boolIsControlKey = (Keyboard.Modifiers != 0 && Keyboard.Modifiers != ModifierKeys.Shift) ||
+            bool boolIsControlKey = (Keyboard.Modifiers != ModifierKeys.None && Keyboard.Modifiers != ModifierKeys.Shift) ||
                         e.Key == Key.Back
                         || e.Key == Key.Delete || e.Key == Key.Insert || e.Key == Key.Down || e.Key == Key.Left ||
                         e.Key == Key.Right || e.Key == Key.Up || e.Key == Key.Tab || e.Key == Key.Next || e.Key == Key.Prior ||
