@@ -440,7 +440,6 @@ namespace TALDENOR.UI
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                     {
                         ListBoxItem lbxItemDevice = new ListBoxItem();
-                        ListBoxItem lbxItemTemp = new ListBoxItem();
                         if (operation.Equals(FONEnumerators.SearchOperation.DeviceArrival))
                         {
                             Storyboard sbFadeIn = (Storyboard)this.FindResource("FadeIn");
