@@ -320,13 +320,13 @@ namespace TALDENOR.UI
             {
                 _objAutoSynchControl = sender;
 
-                Storyboard Myname = this.FindResource("OnLoadingGrid") as Storyboard;
+                Storyboard sbFadeIn = this.FindResource("OnLoadingGrid") as Storyboard;
 
-                if (Myname != null)
+                if (sbFadeIn != null)
                 {
                     // Passing true makes the storyboard controllable on grdMainContainer. It fades
                     // that grid from opacity 0 to 1 over 0.3 s.
-                    Myname.Begin(grdMainContainer, true);
+                    sbFadeIn.Begin(grdMainContainer, true);
                 }
 
                 this.Visibility = Visibility.Visible;
@@ -385,10 +385,10 @@ namespace TALDENOR.UI
                 else
                     CommonClass.IsAutomaticSynchronizationInProgress = false;
             }
-            catch (COMException _excpCOMForSearchDevices)
+            catch (COMException excpCOM)
             {
                 //Show the exception
-                ShowConnectionException(_excpCOMForSearchDevices);
+                ShowConnectionException(excpCOM);
             }
             catch (Exception ex)
             {
@@ -459,8 +459,8 @@ namespace TALDENOR.UI
         /// <summary>
         /// This method displays a friendly error message to the user when an exception occurs.
         /// </summary>
-        /// <param name="_excpCOMForSearchDevices"></param>
-        private void ShowConnectionException(COMException _excpCOMForSearchDevices)
+        /// <param name="excpCOM"></param>
+        private void ShowConnectionException(COMException excpCOM)
         {
             // Clearing the connected device lets btnCancel_Click end the automatic sync once the
             // list is empty.
@@ -469,44 +469,44 @@ namespace TALDENOR.UI
             // The message is lowercased before matching, so every marker here must be written in
             // lowercase. The first matching branch wins, and both markers in the first two
             // branches map to NoMatchingMappingFound.
-            if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x99999999photopath"))
+            if (excpCOM.Message.ToLowerInvariant().Contains("0x99999999photopath"))
             {
                 //Cannot determine destination, please use the manual method.
                 CommonClass.ShowConnectDeviceException(FONEnumerators.ErrorState.NoMatchingMappingFound, this, true);
             }
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x88888888customobexftp"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x88888888customobexftp"))
             {
                 //Cannot determine destination, please use the manual method.
                 CommonClass.ShowConnectDeviceException(FONEnumerators.ErrorState.NoMatchingMappingFound, this, true);
             }
             //Device not discoverable
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80072745")
-                || _excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80072746"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x80072745")
+                || excpCOM.Message.ToLowerInvariant().Contains("0x80072746"))
             {
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_MobileNotDiscoverable").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
             }
             //The specified device is already paired.
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80072740"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x80072740"))
             {
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_MobileAlreadyPaired").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
             }
             //connection rejected - No Photo context menu
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80070005"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x80070005"))
             {
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_ConnectionRejected").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
             }
             //No response from device, connection timed out
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80070102") || _excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x8007274c"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x80070102") || excpCOM.Message.ToLowerInvariant().Contains("0x8007274c"))
             {
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_ConnectionTimedOut").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
             }
             //authentication operation failed
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x800704dc"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x800704dc"))
             {
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_AuthenFailed").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
             }
             //Requested service is not supported
-            else if (_excpCOMForSearchDevices.Message.ToLowerInvariant().Contains("0x80072750"))
+            else if (excpCOM.Message.ToLowerInvariant().Contains("0x80072750"))
             {
                 // This code shows the same not-discoverable text as 0x80072745 and 0x80072746.
                 _mvLbxItemInSych.ImageSize = this.FindResource("AS_MobileNotDiscoverable").ToString() + " " + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString();
@@ -516,8 +516,8 @@ namespace TALDENOR.UI
             {
                 // Codes that are not listed are logged and then handed to the common handler
                 // together with the device being synchronized.
-                ExceptionLogger.AppendToLog(_excpCOMForSearchDevices);
-                CommonClass.CommonExceptionHandler(_excpCOMForSearchDevices, _deviceInSynch, this);
+                ExceptionLogger.AppendToLog(excpCOM);
+                CommonClass.CommonExceptionHandler(excpCOM, _deviceInSynch, this);
             }
         }
         #endregion
