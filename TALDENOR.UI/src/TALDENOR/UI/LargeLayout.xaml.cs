@@ -783,7 +783,7 @@ namespace TALDENOR.UI
                 // prompt and is still logged; every other non-COM failure is only logged.
                 if (ex.Message.Contains("Corrupted data source."))
                 {
-                    CommonClasses.CommonClass.ShowErrorControl((Exception)null, this.FindResource("ERR_CorruptedDataSource").ToString(), this, true);
+                    CommonClasses.CommonClass.ShowErrorControl(null, this.FindResource("ERR_CorruptedDataSource").ToString(), this, true);
                 }
                 ErrorHandling.ExceptionLogger.AppendToLog(ex);
             }
