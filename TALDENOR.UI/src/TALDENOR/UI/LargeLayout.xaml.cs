@@ -574,13 +574,13 @@ namespace TALDENOR.UI
             }
         }
         
-        void CommonClass_ShowErrorControlWithExceptionYesNo(Exception COMException, string Message, Object Sender, bool ShowYes, bool showNo)
+        void CommonClass_ShowErrorControlWithExceptionYesNo(Exception exception, string Message, Object Sender, bool ShowYes, bool showNo)
         {
             try
             {
                 if (!CommonClasses.CommonClass.IsUserProfileControlLoaded)
                 {
-                    uc_ErrorControl.Show(COMException, Message, Sender, ShowYes, showNo);
+                    uc_ErrorControl.Show(exception, Message, Sender, ShowYes, showNo);
                 }
                 else
                 {
@@ -593,13 +593,13 @@ namespace TALDENOR.UI
             }
         }
 
-        void CommonClass_ShowErrorControlWithExceptionOk(Exception COMException, string Message, Object Sender, bool ShowOkay)
+        void CommonClass_ShowErrorControlWithExceptionOk(Exception exception, string Message, Object Sender, bool ShowOkay)
         {
             try
             {
                 if (!CommonClasses.CommonClass.IsUserProfileControlLoaded)
                 {
-                    uc_ErrorControl.Show(COMException, Message, Sender, ShowOkay);
+                    uc_ErrorControl.Show(exception, Message, Sender, ShowOkay);
                 }
                 else
                 {
