@@ -58,8 +58,8 @@ namespace TALDENOR.UI
         /// <summary>
         ///  Intialize  User Profile with devices.
         /// </summary>
-        /// <param name="objDevice">User profiles</param>
-        public UserProfile(List<DeviceSettings> objDevice)
+        /// <param name="lstProfiles">User profiles</param>
+        public UserProfile(List<DeviceSettings> lstProfiles)
         {
             // This constructor also builds the named controls first; the list stored below is
             // replaced in Loaded once the profiles are fetched again.
@@ -69,7 +69,7 @@ namespace TALDENOR.UI
 
             // Kept only as a fallback: if fetching profiles in Loaded throws, this list is the one
             // shown.
-            lstDeviceObject = objDevice;
+            lstDeviceObject = lstProfiles;
 
             this.Unloaded += new RoutedEventHandler(UserProfile_Unloaded);
         }
