@@ -45,10 +45,9 @@ namespace TALDENOR.UI
         /// </summary>
         void btnCancel_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Visibility _visibilityProgressBar = Visibility.Hidden;
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                 new System.Threading.SendOrPostCallback((d) =>
-                this.SetValue(ProgressBarControlDashboard.VisibilityProperty, _visibilityProgressBar)), null);
+                this.SetValue(ProgressBarControlDashboard.VisibilityProperty, Visibility.Hidden)), null);
             _boolWasTransferCanceled = true;
             CommonClass.NotifyFileTransferCanceled();
         }
@@ -66,10 +65,9 @@ namespace TALDENOR.UI
         {
             if (e.Key == Key.Return)
             {
-                Visibility _visibilityProgressBar = Visibility.Hidden;
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                     new System.Threading.SendOrPostCallback((d) =>
-                    this.SetValue(ProgressBarControlDashboard.VisibilityProperty, _visibilityProgressBar)), null);
+                    this.SetValue(ProgressBarControlDashboard.VisibilityProperty, Visibility.Hidden)), null);
                 _boolWasTransferCanceled = true;
                 CommonClass.NotifyFileTransferCanceled();
             }
