@@ -15,7 +15,7 @@ using hp.BRANEREX.UI.Controls;
 
 using TALDENOR.BusinessObjects;
 using TALDENOR.Common;
-using C = TALDENOR.CommonClasses.CommonClass;
+using TALDENOR.CommonClasses;
 using TALDENOR.ErrorHandling;
 using TALDENOR.BusinessLayer;
 using TALDENOR.UI.Controls;
@@ -75,12 +75,12 @@ namespace TALDENOR.UI
                 // Pairs with btnDone_Click, which makes Done and Cancel unfocusable while the
                 // select-folder error is shown; this handler restores their focus once that error is
                 // acknowledged. The event is static, so the handler is attached only while loaded.
-                C.HandleOkOnError += new C.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
+                CommonClass.HandleOkOnError += new CommonClass.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
                 btnDone.IsDefault = true;
                 tblFonName.Text = _deviceObjectInstanceOnMobileFolderBrowser.CustomName;
                 // Every load restarts browsing at the root, written as a lone separator. A path of
                 // length 1 therefore means "at root" throughout this control.
-                C.NavigationPathOfMobile = System.IO.Path.DirectorySeparatorChar.ToString();
+                CommonClass.NavigationPathOfMobile = System.IO.Path.DirectorySeparatorChar.ToString();
                 GetMobileImageFolder();
             }
             catch(Exception ex)
@@ -91,7 +91,7 @@ namespace TALDENOR.UI
 
         private void FolderBrowserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            C.HandleOkOnError -= new C.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
+            CommonClass.HandleOkOnError -= new CommonClass.ErrorMessageOKHandler(CommonClass_HandleOkOnError);
         }
 
         private void lbxFolderBrowser_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -105,14 +105,14 @@ namespace TALDENOR.UI
                 // At root the name is appended without a second separator, e.g. "\" + "DCIM" gives
                 // "\DCIM"; deeper levels add one, giving "\DCIM\Camera". Leaving root is also what
                 // turns Back on.
-                if (C.NavigationPathOfMobile.Length == 1 && lbxFolderBrowser.SelectedIndex >= 0)
+                if (CommonClass.NavigationPathOfMobile.Length == 1 && lbxFolderBrowser.SelectedIndex >= 0)
                 {
                     btnBack.IsEnabled = true;
-                    C.NavigationPathOfMobile += ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
+                    CommonClass.NavigationPathOfMobile += ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
                 }
                 else if (lbxFolderBrowser.SelectedIndex >= 0)
                 {
-                    C.NavigationPathOfMobile += System.IO.Path.DirectorySeparatorChar + ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
+                    CommonClass.NavigationPathOfMobile += System.IO.Path.DirectorySeparatorChar + ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
                 }
 
                 // The selection is reset before the items are cleared, so no stale index points
@@ -134,15 +134,15 @@ namespace TALDENOR.UI
             {
                 // Drops the last segment, e.g. "\DCIM\Camera" becomes "\DCIM". "\DCIM" becomes "",
                 // and the next step turns that back into the root "\".
-                C.NavigationPathOfMobile = C.NavigationPathOfMobile.Substring(0, C.NavigationPathOfMobile.LastIndexOf(System.IO.Path.DirectorySeparatorChar.ToString()));
+                CommonClass.NavigationPathOfMobile = CommonClass.NavigationPathOfMobile.Substring(0, CommonClass.NavigationPathOfMobile.LastIndexOf(System.IO.Path.DirectorySeparatorChar.ToString()));
 
-                if (C.NavigationPathOfMobile.Length == 0)
+                if (CommonClass.NavigationPathOfMobile.Length == 0)
                 {
-                    C.NavigationPathOfMobile = System.IO.Path.DirectorySeparatorChar.ToString();
+                    CommonClass.NavigationPathOfMobile = System.IO.Path.DirectorySeparatorChar.ToString();
                 }
 
                 // Back stays disabled at root, so it can't try to go above it.
-                if (C.NavigationPathOfMobile.Length == 1)
+                if (CommonClass.NavigationPathOfMobile.Length == 1)
                 {
                     btnBack.IsEnabled = false;
                 }
@@ -172,7 +172,7 @@ namespace TALDENOR.UI
                     // passed on.
                     if ((lbxFolderBrowser.Items.Count > 0) && (lbxFolderBrowser.SelectedIndex != -1) && (lbxFolderBrowser.SelectedIndex < lbxFolderBrowser.Items.Count))
                     {
-                        if (C.NavigationPathOfMobile == System.IO.Path.DirectorySeparatorChar.ToString())
+                        if (CommonClass.NavigationPathOfMobile == System.IO.Path.DirectorySeparatorChar.ToString())
                         {
                             syncPath = ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
                         }
@@ -181,7 +181,7 @@ namespace TALDENOR.UI
                             // E.g. "\DCIM" + "\" + "Camera" gives "\DCIM\Camera"; the trim below
                             // turns it into "DCIM\Camera", so the path passed on never starts with
                             // a backslash.
-                            syncPath = C.NavigationPathOfMobile + System.IO.Path.DirectorySeparatorChar + ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
+                            syncPath = CommonClass.NavigationPathOfMobile + System.IO.Path.DirectorySeparatorChar + ((MultiValueListboxItem)(lbxFolderBrowser.Items[lbxFolderBrowser.SelectedIndex])).ImageName;
                         }
                         //Remove unneccesary back slash
                         syncPath = syncPath.TrimStart(new char[] { '\\' });
@@ -193,7 +193,7 @@ namespace TALDENOR.UI
                         // CommonClass_HandleOkOnError undoes this.
                         btnDone.Focusable = false;
                         btnCancel.Focusable = false;
-                        C.ShowErrorControl(null, FindResource("ERR_SelectFolder").ToString(), this, true);
+                        CommonClass.ShowErrorControl(null, FindResource("ERR_SelectFolder").ToString(), this, true);
                     }
                 }
             }
@@ -251,9 +251,9 @@ namespace TALDENOR.UI
                         item.ImageName = lstDeviceImages[i].Name;
                         // Size is shown in KB with a localised suffix. Every entry is marked as a
                         // folder and gets the folder icon.
-                        item.ImageSize = C.GetImageSizeInKb(lstDeviceImages[i].Size) + " " + FindResource("CM_KB").ToString();
+                        item.ImageSize = CommonClass.GetImageSizeInKb(lstDeviceImages[i].Size) + " " + FindResource("CM_KB").ToString();
                         item.FileType = FONEnumerators.FileType.Folder;
-                        item.ImagePath = C.GetImageSource("pack://application:,,,/Images/folderIcon.png");
+                        item.ImagePath = CommonClass.GetImageSource("pack://application:,,,/Images/folderIcon.png");
                         item.ToolTip = FindResource("DB_TooltipFolder").ToString();
                         lbxFolderBrowser.Items.Add(item);
                     }
@@ -265,19 +265,19 @@ namespace TALDENOR.UI
             }
             catch (FileFormatException)
             {
-                C.ShowErrorControl(null, FindResource("ERR_ImageFileCorrupt").ToString(), this, true);
+                CommonClass.ShowErrorControl(null, FindResource("ERR_ImageFileCorrupt").ToString(), this, true);
             }
             catch (ArgumentException argEx)
             {
                 ExceptionLogger.AppendToLog(argEx);
                 // Reported as a disconnected phone. Unlike the COM and general failures, this does
                 // not close the browser.
-                C.ShowErrorControl(FONEnumerators.ErrorState.CannotOperateDeviceErr, FONEnumerators.TransferStatus.MobileDisconnected, this, true);
+                CommonClass.ShowErrorControl(FONEnumerators.ErrorState.CannotOperateDeviceErr, FONEnumerators.TransferStatus.MobileDisconnected, this, true);
             }
             catch (COMException cex)
             {
                 // Display Error Messages appropriately and close the folder browser.
-                C.CommonExceptionHandler(cex, _deviceObjectInstanceOnMobileFolderBrowser, this);
+                CommonClass.CommonExceptionHandler(cex, _deviceObjectInstanceOnMobileFolderBrowser, this);
                 // A COM failure is reported through CommonExceptionHandler, then the browser
                 // closes with a null path.
                 if (OnHideMobileFolderBrowser != null)
