@@ -10,7 +10,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("1C45D76E-AA3C-4C6B-A906-B10DD48FF253")]
     [ComImport]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IAMSPluginInfo {
         
         [DispId(8)]
@@ -24,7 +24,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("4FD222C8-CE5A-44FB-A13A-D3B0F09A0094")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexServiceCollection {
         
         [DispId(1)]
@@ -48,7 +48,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("6C7FE283-641B-4253-BD56-452DBA69FA27")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexFileItemCollection {
         
         [DispId(1)]
@@ -72,7 +72,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("6C6756D4-52E4-4967-A844-F945AE01F90E")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexServiceInfo {
         
         [DispId(5)]
@@ -86,7 +86,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("09BFD9B3-D3A6-4EEF-A1B4-5D719A959DD8")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexFileItem {
         
         [DispId(1)]
@@ -117,7 +117,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("D71D72E2-52FA-472D-ABAC-48FDA30C2CFB")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexDeviceInfo {
         
         [DispId(9)]
@@ -138,7 +138,7 @@ namespace AMSEng {
     /// </summary>
     [Guid("10842941-784B-4B17-9BA4-133576634744")]
     [ComImport()]
-    [TypeLibType(((short)(4288)))]
+    [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IObexDevice {
         
         /// <summary>
