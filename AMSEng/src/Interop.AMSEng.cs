@@ -21,9 +21,9 @@ namespace AMSEng {
 		/// </summary>
 		public int m_dwCookie;
 
-		public void OnDeviceEvent(EVENTTYPE a, AMSDevice b) {
+		public void OnDeviceEvent(EVENTTYPE EVENTTYPE, AMSDevice pDevice) {
 			if (m_OnDeviceEventDelegate != null) {
-				m_OnDeviceEventDelegate(a, b);
+				m_OnDeviceEventDelegate(EVENTTYPE, pDevice);
 				return;
 			}
 		}
@@ -47,23 +47,23 @@ namespace AMSEng {
 		public int m_dwCookie;
 
 		/// <summary>
-		/// g is passed by ref so a handler can write a flag back to the engine. d is a single byte
-		/// by ref, not an array.
+		/// bContinue is passed by ref so a handler can write a flag back to the engine. lpDataBuffer
+		/// is a single byte by ref, not an array.
 		/// </summary>
-		public void OnNotify(EVENTTYPE a, string b, string c, ref byte d, uint e, uint f, ref bool g) {
+		public void OnNotify(EVENTTYPE EVENTTYPE, string szSourceFile, string szTargetFile, ref byte lpDataBuffer, uint dwCurLength, uint dwTotalLength, ref bool bContinue) {
 			if (m_OnNotifyDelegate != null) {
-				m_OnNotifyDelegate(a, b, c, ref d, e, f, ref g);
+				m_OnNotifyDelegate(EVENTTYPE, szSourceFile, szTargetFile, ref lpDataBuffer, dwCurLength, dwTotalLength, ref bContinue);
 				return;
 			}
 		}
 
 		/// <summary>
-		/// The COM side passes b and c by ref, but the handler declares them out, so any handler
-		/// must assign both. With no handler, both keep the values the engine passed in.
+		/// The COM side passes szKey and bContinue by ref, but the handler declares them out, so any
+		/// handler must assign both. With no handler, both keep the values the engine passed in.
 		/// </summary>
-		public void OnAuthenticate(ObexDevice a, ref string b, ref bool c) {
+		public void OnAuthenticate(ObexDevice pDevice, ref string szKey, ref bool bContinue) {
 			if (m_OnAuthenticateDelegate != null) {
-				m_OnAuthenticateDelegate(a, out b, out c);
+				m_OnAuthenticateDelegate(pDevice, out szKey, out bContinue);
 				return;
 			}
 		}
