@@ -37,7 +37,7 @@ namespace AMSEng
 			// If the container has no such connection point, this throws a COMException. The
 			// fields stay unchanged, so a later add tries Init again.
 			m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out connectionPoint);
-			m_ConnectionPoint = (IConnectionPoint)connectionPoint;
+			m_ConnectionPoint = connectionPoint;
 			m_aEventSinkHelpers = new ArrayList();
 		}
 
@@ -151,7 +151,7 @@ namespace AMSEng
 				233, 157, 106, 115, 120, 214
 			});
 			m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out connectionPoint);
-			m_ConnectionPoint = (IConnectionPoint)connectionPoint;
+			m_ConnectionPoint = connectionPoint;
 			m_aEventSinkHelpers = new ArrayList();
 		}
 
