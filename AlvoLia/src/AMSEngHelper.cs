@@ -806,11 +806,11 @@ namespace AlvoLia
             {
                 FileInfo pcFile = objFiles[i];
 
-                // Despite its name, this flag is true when the file needs to be sent.
-                bool bFileExisted = IsFileNeedToPut(fileList, pcFile);
+                // True when the file needs to be sent.
+                bool bFileNeedToPut = IsFileNeedToPut(fileList, pcFile);
                 // Routed through PutFile, so files of 200 KB or more are resized before sending,
                 // and each file restarts thumbnail fetching when it finishes.
-                if (bFileExisted)
+                if (bFileNeedToPut)
                     this.PutFile(pcPath + Path.DirectorySeparatorChar + pcFile.Name, mobilePath, pcFile.Name, out hr);
             }
         }
