@@ -563,9 +563,9 @@ namespace TALDENOR.DataLayer
             for (uint i = 0; i < dev_count; ++i)
             {
                 AMSPluginInfo objAMSPluginInfo = _collAMSPluginProtocols.GetPlugin(i);
-                // The protocol plugin is picked by a fixed numeric subtype. Only the first match
+                // The protocol plugin is picked by its OBEX subtype. Only the first match
                 // is kept.
-                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.PLUGIN_PROTOCOL && (int)objAMSPluginInfo.SubType == 268435457)
+                if (objAMSPluginInfo.Type == AMSPLUGINTYPE.PLUGIN_PROTOCOL && objAMSPluginInfo.SubType == AMSPLUGINSUBTYPE.PLUGIN_SUB_OBEX)
                 {
                     // The new instance is overwritten at once by the enumerated plugin. Only the
                     // enumerated object is used.
