@@ -553,14 +553,14 @@ namespace TALDENOR.DataLayer
         /// </summary>
         public override void InitializeAPI()
         {
-            uint dev_count = 0;
+            uint pluginCount = 0;
            
             _AMSEngAppInstance = new AMSEngAppClass();
             
             _collAMSPluginProtocols = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.PLUGIN_PROTOCOL);
-            dev_count = _collAMSPluginProtocols.Count;
+            pluginCount = _collAMSPluginProtocols.Count;
 
-            for (uint i = 0; i < dev_count; ++i)
+            for (uint i = 0; i < pluginCount; ++i)
             {
                 AMSPluginInfo objAMSPluginInfo = _collAMSPluginProtocols.GetPlugin(i);
                 // The protocol plugin is picked by its OBEX subtype. Only the first match
@@ -585,11 +585,11 @@ namespace TALDENOR.DataLayer
             }
             
             _collAMSPluginDevices = _AMSEngAppInstance.EnumPlugins(AMSPLUGINTYPE.PLUGIN_DEVICE);
-            dev_count = _collAMSPluginDevices.Count;
-            arrAMSDeviceEnums = new AMSDeviceEnum[dev_count];
+            pluginCount = _collAMSPluginDevices.Count;
+            arrAMSDeviceEnums = new AMSDeviceEnum[pluginCount];
             lstAMSDevices = new List<AMSDeviceEnum>();
 
-            for (uint i = 0; i < dev_count; ++i)
+            for (uint i = 0; i < pluginCount; ++i)
             {
                 AMSPluginInfo objAMSPluginInfo = new AMSPluginInfoClass();
                 objAMSPluginInfo = _collAMSPluginDevices.GetPlugin(i);
@@ -654,9 +654,9 @@ namespace TALDENOR.DataLayer
         /// </summary>
         public override void UnAuthenticateDevice()
         {
-            Int32 ulongOutParam;
+            Int32 outParam;
            
-            _AMSEngHelpInstance.Unauthenticate(out ulongOutParam);
+            _AMSEngHelpInstance.Unauthenticate(out outParam);
            
         }
 
@@ -843,12 +843,12 @@ namespace TALDENOR.DataLayer
             if (_AMSEngHelpInstance != null)
             {
                 Int32 errorInt32;
-                ObexFileItemCollection ExpansionPackArrayList = _AMSEngHelpInstance.GetFolderListOnly(CommonClass.NavigationPathOfMobile, out errorInt32);
-                if (ExpansionPackArrayList != null)
+                ObexFileItemCollection collFileItems = _AMSEngHelpInstance.GetFolderListOnly(CommonClass.NavigationPathOfMobile, out errorInt32);
+                if (collFileItems != null)
                 {
-                    for (uint i = 0; i < ExpansionPackArrayList.Count; i++)
+                    for (uint i = 0; i < collFileItems.Count; i++)
                     {
-                        Fileitem = ExpansionPackArrayList.GetFileItem(i);
+                        Fileitem = collFileItems.GetFileItem(i);
                         objDeviceFile = Conversioninstance.ConvertToDeviceFile(Fileitem);
 
                         lstDeviceFile.Add(objDeviceFile);
@@ -1007,12 +1007,12 @@ namespace TALDENOR.DataLayer
             ObexFileItem Fileitem = null;
             long nSizeUsed = 0;
             Int32 outParam;
-            ObexFileItemCollection ExpansionPackArrayList = _AMSEngHelpInstance.GetFileList(folderPath, out outParam);
-            if (ExpansionPackArrayList != null)
+            ObexFileItemCollection collFileItems = _AMSEngHelpInstance.GetFileList(folderPath, out outParam);
+            if (collFileItems != null)
             {
-                for (uint i = 0; i < ExpansionPackArrayList.Count; ++i)
+                for (uint i = 0; i < collFileItems.Count; ++i)
                 {
-                    Fileitem = ExpansionPackArrayList.GetFileItem(i);
+                    Fileitem = collFileItems.GetFileItem(i);
                     // Other item types are not counted, and folders add whatever size the device
                     // reports for them.
                     if (Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FILE || Fileitem.Type == OBEXFILEITEMTYPE.OBEXFILE_FOLDER)
