@@ -666,11 +666,11 @@ namespace TALDENOR.BusinessLayer
         /// <summary>
         /// Get Folder Size
         /// </summary>
-        /// <param name="folderSize"></param>
+        /// <param name="folderPath"></param>
         /// <returns></returns>
-        public long GetFolderSize(string folderSize)
+        public long GetFolderSize(string folderPath)
         {
-            return DeviceIntractionInstance.GetFolderSize(folderSize);
+            return DeviceIntractionInstance.GetFolderSize(folderPath);
         }
         
         /// <summary>
