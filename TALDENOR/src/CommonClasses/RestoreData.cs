@@ -86,11 +86,11 @@ namespace TALDENOR.CommonClasses
         /// </summary>
         private void RestoreDataFileIfNotExist()
         {           
-            string devicestrListPath = CommonDataFunctions.DeviceFile;
-            if (!File.Exists(devicestrListPath))
+            string strDeviceListPath = CommonDataFunctions.DeviceFile;
+            if (!File.Exists(strDeviceListPath))
             {
-                CreateXMLFile(devicestrListPath);
-                AddDirectorySecurity(devicestrListPath);
+                CreateXMLFile(strDeviceListPath);
+                AddDirectorySecurity(strDeviceListPath);
             }
         }
 
@@ -157,7 +157,7 @@ namespace TALDENOR.CommonClasses
         public void AddDirectorySecurity(string FileName)
         {
             // The built-in Users group by its well-known SID, whose name differs by language.
-            SecurityIdentifier userName = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+            SecurityIdentifier usersGroup = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
             FileSystemRights rights = FileSystemRights.Modify;
             AccessControlType control = AccessControlType.Allow;
             // Create a new DirectoryInfo object.
@@ -167,7 +167,7 @@ namespace TALDENOR.CommonClasses
             // Add the FileSystemAccessRule to the security settings.  
             if (dirSecurity.AreAccessRulesCanonical)
             {
-                dirSecurity.AddAccessRule(new FileSystemAccessRule(userName, rights, control));
+                dirSecurity.AddAccessRule(new FileSystemAccessRule(usersGroup, rights, control));
                 // Set the new access settings.
                 dirInfo.SetAccessControl(dirSecurity);
             }

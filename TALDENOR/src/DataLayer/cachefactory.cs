@@ -75,10 +75,10 @@ namespace TALDENOR.DataLayer
         public void LoadCacheDataInThread()
         {
             //check and restore
-            bool _isConfigFileExists = File.Exists(CommonDataFunctions.DeviceFile);
+            bool isDeviceFileExists = File.Exists(CommonDataFunctions.DeviceFile);
             // Restoration runs only when the device file is absent; a present but broken file is
             // handled after loading below.
-            if (!_isConfigFileExists)
+            if (!isDeviceFileExists)
             {
                 RestoreData FileRestoreDataInstance = RestoreData.Instance;
                 FileRestoreDataInstance.CheckAllDataFiles();
