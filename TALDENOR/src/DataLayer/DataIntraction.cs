@@ -123,7 +123,7 @@ namespace TALDENOR.DataLayer
                 XmlElement root = doc.DocumentElement;
                 XmlNodeList deviceNodeList = doc.SelectNodes("DataRoot/Device");
                 string addressLiteral = (address != null && address.Contains("'")) ? "\"" + address + "\"" : "'" + address + "'";
-                nodeToDelete = doc.SelectSingleNode("DataRoot/Device[@Address=" + addressLiteral + "]") as XmlNode;
+                nodeToDelete = doc.SelectSingleNode("DataRoot/Device[@Address=" + addressLiteral + "]");
                 if (nodeToDelete != null)
                 {
                     root.RemoveChild(nodeToDelete);

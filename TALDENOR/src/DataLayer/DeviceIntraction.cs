@@ -1092,7 +1092,7 @@ namespace TALDENOR.DataLayer
         {
             DeviceSettings objDeviceSettings = null;
             List<DeviceSettings> lstDeviceSettings = new List<DeviceSettings>();
-            XmlDocument XmlDevicesListdoc = TALDENOR.DataLayer.CacheFactory.XmlDevicesListDocument; ;
+            XmlDocument XmlDevicesListdoc = TALDENOR.DataLayer.CacheFactory.XmlDevicesListDocument;
             if (XmlDevicesListdoc.DocumentElement != null)
             {
                 XmlElement RootNode = XmlDevicesListdoc.DocumentElement;
@@ -1112,7 +1112,7 @@ namespace TALDENOR.DataLayer
                         XmlElement DeviceEntry = DeviceNodes.Item(i) as XmlElement;
                         if (DeviceEntry.HasAttribute("CustomName"))
                         {
-                            objDeviceSettings.CustomDeviceName = DeviceEntry.GetAttribute("CustomName").ToString();
+                            objDeviceSettings.CustomDeviceName = DeviceEntry.GetAttribute("CustomName");
                         }
                         else
                         {
@@ -1124,7 +1124,7 @@ namespace TALDENOR.DataLayer
 
                         if (DeviceEntry.HasAttribute("Name"))
                         {
-                            objDeviceSettings.DeviceName = DeviceEntry.GetAttribute("Name").ToString();
+                            objDeviceSettings.DeviceName = DeviceEntry.GetAttribute("Name");
                         }
                         else
                         {
@@ -1157,7 +1157,7 @@ namespace TALDENOR.DataLayer
 
                         if (DeviceEntry.HasAttribute("SyncPath"))
                         {
-                            objDeviceSettings.SyncPath = DeviceEntry.GetAttribute("SyncPath").ToString();
+                            objDeviceSettings.SyncPath = DeviceEntry.GetAttribute("SyncPath");
                         }
                         else
                         {
@@ -1272,12 +1272,12 @@ namespace TALDENOR.DataLayer
                 {
                     // A matched entry must carry all four attributes. A missing boolean attribute
                     // reads as an empty string, and Convert.ToBoolean throws on it.
-                    device.CustomName = DeviceEntry.GetAttribute("CustomName").ToString();
+                    device.CustomName = DeviceEntry.GetAttribute("CustomName");
                     device.IsAutoConnect = Convert.ToBoolean(DeviceEntry.GetAttribute("IsAutoConnect"));
-                    device.SyncPath = DeviceEntry.GetAttribute("SyncPath").ToString();
+                    device.SyncPath = DeviceEntry.GetAttribute("SyncPath");
                     device.IsAutoSync = Convert.ToBoolean(DeviceEntry.GetAttribute("IsAutoSync"));
                     device.IsProfiledDevice = true;
-                    device.ShowDashboardVisualCue = Convert.ToBoolean(DeviceEntry.GetAttribute("DashboardVisualCue"));;
+                    device.ShowDashboardVisualCue = Convert.ToBoolean(DeviceEntry.GetAttribute("DashboardVisualCue"));
 
                     
                 }
