@@ -600,9 +600,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns>List of images on the device.</returns>
         public List<DeviceFileObject> GetDeviceFolders()
         {
-            List<DeviceFileObject> lstFiles = null;
-            lstFiles = DeviceIntractionInstance.GetFolderFromDevice();
-            return lstFiles;
+            return DeviceIntractionInstance.GetFolderFromDevice();
         }
 
         /// <summary>
@@ -688,9 +686,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns></returns>
         public List<DeviceSettings> GetProfilesList()
         {
-            List<DeviceSettings> lstProfiles = null;
-            lstProfiles = DeviceIntractionInstance.GetDeviceProfiles();
-            return lstProfiles;
+            return DeviceIntractionInstance.GetDeviceProfiles();
         }
 
         /// <summary>
@@ -752,8 +748,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns></returns>
         public DeviceObject UpdateCurrentDeviceStatus(DeviceObject objDeviceToBeConnected)
         {
-            DeviceObject objFinalDevice = DeviceIntractionInstance.UpdateCurrentDeviceStatus(objDeviceToBeConnected);
-            return objFinalDevice;
+            return DeviceIntractionInstance.UpdateCurrentDeviceStatus(objDeviceToBeConnected);
         }
         #endregion
     }

@@ -40,9 +40,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns>True if the profile exists else false.</returns>
         public bool DoesProfileNameExists(string profileName)
         {
-            bool result = false;
-            result = DataLoaderInstance.deviceIntraction.DoesProfileNameExists(profileName);
-            return result;
+            return DataLoaderInstance.deviceIntraction.DoesProfileNameExists(profileName);
         }
 
         /// <summary>
@@ -52,9 +50,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns>True if delete is successful else false.</returns>
         public bool DeleteMobileProfile(string address)
         {
-            bool result = false;
-            result = DataLoaderInstance.dataIntraction.DeleteMobileProfile(address);
-            return result;
+            return DataLoaderInstance.dataIntraction.DeleteMobileProfile(address);
         }
 
         
@@ -113,7 +109,6 @@ namespace TALDENOR.BusinessLayer
         /// <returns>True if succesful</returns>
         public bool SaveDeviceAttributes(DeviceSettings objectDeviceSettings)
         {
-            bool result = false;
             NameValueCollection deviceAttributes = new NameValueCollection();
             deviceAttributes.Add("Address", objectDeviceSettings.DeviceAddress.ToString());
             deviceAttributes.Add("Name", objectDeviceSettings.DeviceName);
@@ -123,8 +118,7 @@ namespace TALDENOR.BusinessLayer
             deviceAttributes.Add("SyncPath", objectDeviceSettings.SyncPath);
             deviceAttributes.Add("DashboardVisualCue", objectDeviceSettings.ShowDashboardVisualCue.ToString());
 
-            result = DataLoaderInstance.cacheFactory.SaveDeviceAttributes(objectDeviceSettings.DeviceAddress, objectDeviceSettings.CustomDeviceName, deviceAttributes);
-            return result;
+            return DataLoaderInstance.cacheFactory.SaveDeviceAttributes(objectDeviceSettings.DeviceAddress, objectDeviceSettings.CustomDeviceName, deviceAttributes);
         }
 
         /// <summary>
@@ -134,12 +128,10 @@ namespace TALDENOR.BusinessLayer
         /// <returns>True if successful</returns>
         public bool UpdateDeviceName(DeviceSettings objectDeviceSettings)
         {
-            bool result = false;
             NameValueCollection deviceAttributes = new NameValueCollection();
             deviceAttributes.Add("Address", objectDeviceSettings.DeviceAddress.ToString());
             deviceAttributes.Add("Name", objectDeviceSettings.DeviceName);
-            result = DataLoaderInstance.cacheFactory.UpdateDeviceName(objectDeviceSettings.DeviceAddress, deviceAttributes);
-            return result;
+            return DataLoaderInstance.cacheFactory.UpdateDeviceName(objectDeviceSettings.DeviceAddress, deviceAttributes);
         }
         #endregion
         #endregion
@@ -169,9 +161,7 @@ namespace TALDENOR.BusinessLayer
         /// <returns>True if successful</returns>
         public bool IsFileRenamed(string _strOldFileName, string _strNewFileName)
         {
-            bool result = false;
-            result = DataLoaderInstance.deviceIntraction.File_rename(_strOldFileName, _strNewFileName);
-            return result;
+            return DataLoaderInstance.deviceIntraction.File_rename(_strOldFileName, _strNewFileName);
         }
 
         #endregion
