@@ -255,8 +255,6 @@ namespace TALDENOR.BusinessLayer
                         // Dashboard transfers never request a sync cancel, so the ref flag is
                         // forced to false. Only the auto-sync handler may set it.
                         cancelSynchronization = false;
-                        string strFilePath = filePath;
-                        string strFileName = fileName;
                         // Error, cancel and completion all report a final state of 100 percent
                         // with placeholder size values. The real outcome travels in transferStatus
                         // and errorState.
@@ -270,7 +268,7 @@ namespace TALDENOR.BusinessLayer
                             // exception captured by the data layer is logged instead.
                             ExceptionLogger.AppendToLog(DeviceIntractionInstance.excepUnhandledDuringTransfer);
                         }
-                        UpdateDashBoardProgressBar(strFilePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
                         _dblProgressForDefaultTotalLength = 0;
                         boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
@@ -321,13 +319,11 @@ namespace TALDENOR.BusinessLayer
                     if (UpdateDashBoardProgressBar != null)
                     {
                         cancelSynchronization = false;
-                        string strFilePath = filePath;
-                        string strFileName = fileName;
                         double dblCurrentProgress = 100;
                         uint intFilesize = 100;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateDashBoardProgressBar(strFilePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
                         _dblProgressForDefaultTotalLength = 0;
                         boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
@@ -375,8 +371,6 @@ namespace TALDENOR.BusinessLayer
                         // FileInfo is built before the existence check. A null or malformed path
                         // throws here and is only logged, so the dashboard is not updated.
                         FileInfo fi = new FileInfo(filePath);
-                        string strImagePath = filePath;
-                        string strFileName = fileName;
                         double dblCurrentProgress = 100.0;
                         uint intFilesize =  0;
                         if (transferredTo == FONEnumerators.TransferredTo.Mobile)
@@ -396,7 +390,7 @@ namespace TALDENOR.BusinessLayer
                         
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateDashBoardProgressBar(strImagePath, strFileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
                         // The simulated-progress state is reset at the end of every dashboard
                         // transfer, so the next unknown-size transfer starts again from 50.
                         _dblProgressForDefaultTotalLength = 0;
