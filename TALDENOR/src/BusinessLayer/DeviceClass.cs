@@ -259,7 +259,7 @@ namespace TALDENOR.BusinessLayer
                         // with placeholder size values. The real outcome travels in transferStatus
                         // and errorState.
                         double dblCurrentProgress = 100;
-                        uint intFilesize = 100;
+                        uint uintFileSize = 100;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
                         if (errorState.Equals(FONEnumerators.ErrorState.Unknown))
@@ -268,7 +268,7 @@ namespace TALDENOR.BusinessLayer
                             // exception captured by the data layer is logged instead.
                             ExceptionLogger.AppendToLog(DeviceIntractionInstance.excepUnhandledDuringTransfer);
                         }
-                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer);
                         _dblProgressForDefaultTotalLength = 0;
                         boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
@@ -284,7 +284,7 @@ namespace TALDENOR.BusinessLayer
                         string strSourceFilePath = string.Empty;
                         string strFileName = string.Empty;
                         double dblCurrentProgress = 100;
-                        uint intFilesize = 100;
+                        uint uintFileSize = 100;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
                         if (errorState.Equals(FONEnumerators.ErrorState.Unknown))
@@ -293,7 +293,7 @@ namespace TALDENOR.BusinessLayer
                         }
                         // Auto-sync receives no path or name, and the destination is always
                         // reported as Machine, whatever the actual direction.
-                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
+                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
                     }
                 }
             }
@@ -320,10 +320,10 @@ namespace TALDENOR.BusinessLayer
                     {
                         cancelSynchronization = false;
                         double dblCurrentProgress = 100;
-                        uint intFilesize = 100;
+                        uint uintFileSize = 100;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer);
                         _dblProgressForDefaultTotalLength = 0;
                         boolDefaultTotalLengthHandling = false;
                         if (EnableDashboard != null)
@@ -339,10 +339,10 @@ namespace TALDENOR.BusinessLayer
                         string strSourceFilePath = string.Empty;
                         string strFileName = string.Empty;
                         double dblCurrentProgress = 100;
-                        uint intFilesize = 100;
+                        uint uintFileSize = 100;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
+                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
                     }
                 }
             }
@@ -372,25 +372,25 @@ namespace TALDENOR.BusinessLayer
                         // throws here and is only logged, so the dashboard is not updated.
                         FileInfo fi = new FileInfo(filePath);
                         double dblCurrentProgress = 100.0;
-                        uint intFilesize =  0;
+                        uint uintFileSize =  0;
                         if (transferredTo == FONEnumerators.TransferredTo.Mobile)
                         {
                             // For transfers to the mobile, the size reported is the last total
                             // length seen in a progress notification. This can be UInt32.MaxValue
                             // if the size was unknown.
-                            intFilesize = this._uintLengthOfImageInTransit;
+                            uintFileSize = this._uintLengthOfImageInTransit;
                         }
                         else if (File.Exists(filePath))
                         {
                             // Convert.ToUInt32 throws OverflowException for local files of 4 GB or
                             // more. The catch below then logs it, and the dashboard never receives
                             // the completion update.
-                            intFilesize = System.Convert.ToUInt32(fi.Length);    
+                            uintFileSize = System.Convert.ToUInt32(fi.Length);    
                         }
                         
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer);
+                        UpdateDashBoardProgressBar(filePath, fileName, transferredTo, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer);
                         // The simulated-progress state is reset at the end of every dashboard
                         // transfer, so the next unknown-size transfer starts again from 50.
                         _dblProgressForDefaultTotalLength = 0;
@@ -408,10 +408,10 @@ namespace TALDENOR.BusinessLayer
                         string strSourceFilePath = string.Empty;
                         string strFileName = string.Empty;
                         double dblCurrentProgress = 100.0;
-                        uint intFilesize = 0;
+                        uint uintFileSize = 0;
                         bool continueNotification = false;
                         byte lpDataBuffer = 0;
-                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, intFilesize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
+                        UpdateAutoSynchControlProgressBar(strSourceFilePath, strFileName, FONEnumerators.TransferredTo.Machine, transferStatus, errorState, dblCurrentProgress, uintFileSize, ref continueNotification, ref lpDataBuffer, ref cancelSynchronization);
                     }
                 }
             }

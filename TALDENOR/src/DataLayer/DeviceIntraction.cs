@@ -1384,7 +1384,7 @@ namespace TALDENOR.DataLayer
         /// <returns>true/false</returns> 
         public bool File_rename(string _strOldFileName, string _strNewFileName)
         {
-            bool renametrue = false;
+            bool boolIsRenamed = false;
 
             // Both info objects are built from the same path. A file is tried first, then a
             // folder. A missing path returns false.
@@ -1397,13 +1397,13 @@ namespace TALDENOR.DataLayer
                 {
                     //renaming the file
                     fileInfo.MoveTo(_strNewFileName);
-                    renametrue = true;
+                    boolIsRenamed = true;
                 }
                 else if (folderInfo.Exists)
                 {
                     //renaming the folder
                     folderInfo.MoveTo(_strNewFileName);
-                    renametrue = true;
+                    boolIsRenamed = true;
                 }
             }
             catch (IOException ex)
@@ -1413,9 +1413,9 @@ namespace TALDENOR.DataLayer
             catch (Exception)
             {
                 // Catching unknown exceptions
-                renametrue = false;
+                boolIsRenamed = false;
             }
-            return renametrue;
+            return boolIsRenamed;
         }
 
         #endregion
